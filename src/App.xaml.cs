@@ -1,7 +1,5 @@
 using DalriVik.Interfaces;
 using DalriVik.Models;
-using DalriVik.Services;
-using DalriVik.StaticVariables;
 using DalriVik.Views;
 using System;
 using System.Collections.Generic;
@@ -11,7 +9,6 @@ using Newtonsoft.Json;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Plugin.Multilingual;
-using DalriVik.Resources;
 using System.Globalization;
 
 namespace DalriVik

@@ -5,19 +5,14 @@ using Xamarin.Forms;
 
 namespace DalriVik.Helper
 {
-	public class LayoutHelper
+	public static class LayoutHelper
     {
-        public LayoutHelper()
-        {
-
-
-        }
 
         /// <summary>
         /// Builds a full-screen dimmed overlay with a white spinner and caption, adds it to the
         /// given layout and returns it hidden; callers toggle IsVisible to show it.
         /// </summary>
-        public static StackLayout createActivityIndicatorContainer(AbsoluteLayout currentLayout)
+        public static StackLayout createActivityIndicatorContainer(this AbsoluteLayout currentLayout)
         {
 
             var stackContainer = new StackLayout
@@ -152,7 +147,7 @@ namespace DalriVik.Helper
         /// Sets proportional position and size together; all four values are fractions of the
         /// parent.
         /// </summary>
-        public static void setToPointOfTheScreen(BindableObject obj, double x, double y, double width, double height)
+        public static void setToPointOfTheScreen(this BindableObject obj, double x, double y, double width, double height)
         {
 
             AbsoluteLayout.SetLayoutFlags(obj, AbsoluteLayoutFlags.All);

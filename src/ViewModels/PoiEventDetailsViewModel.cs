@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Plugin.FirebasePushNotification;
 using DalriVik.Models;
-using DalriVik.Services;
 using DalriVik.Utils;
 using DalriVik.Views;
 using Xamarin.Forms;

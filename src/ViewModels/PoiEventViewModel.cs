@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using DalriVik.Models;
-using DalriVik.Services;
 using DalriVik.Utils;
 using DalriVik.Views;
 using Xamarin.Forms;

@@ -1,5 +1,4 @@
 using PanCardView;
-using DalriVik.Database;
 using DalriVik.Helper;
 using DalriVik.Models;
 using DalriVik.Utils;

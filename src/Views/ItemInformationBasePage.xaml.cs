@@ -3,7 +3,6 @@ using DalriVik.ViewModels;
 using DalriVik.Models;
 using DalriVik.Helper;
 using System.Collections.Generic;
-using PanCardView.Processors;
 using PanCardView.Controls;
 using System;
 using PanCardView;
@@ -43,7 +42,7 @@ namespace DalriVik.Views
             mainScrollLayout = new StackLayout { VerticalOptions = LayoutOptions.FillAndExpand }; mainScrollLayout.MinimumHeightRequest = App.ScreenHeight;
             mainScrollView = new ScrollView { VerticalOptions = LayoutOptions.FillAndExpand };
             absoluteLayoutHeader = new AbsoluteLayout();
-            SetBinding(Xamarin.Forms.Page.TitleProperty, "Title");
+            this.SetBinding(Xamarin.Forms.Page.TitleProperty, "Title");
             contentStack = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, 
                 VerticalOptions = LayoutOptions.FillAndExpand, BackgroundColor = (Color)Application.Current.Resources["BackgroundPage"] };
             StackLayout layoutScroll = new StackLayout { VerticalOptions = LayoutOptions.FillAndExpand };
