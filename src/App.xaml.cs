@@ -164,7 +164,8 @@ namespace DalriVik
                             {
                                 if (split[1] == "event")
                                 {
-                                    
+                                    // Opens the event the way the home buttons open a site.
+                                    Application.Current.MainPage = new RootPage(new ItemInformationBasePage("event", int.Parse(split[0]), "poi"));
                                 }
                             }
                         });

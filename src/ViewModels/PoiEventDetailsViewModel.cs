@@ -150,8 +150,7 @@ namespace DalriVik.ViewModels
         }
 
         /// <summary>
-        /// This reads poi.name, which is null unless the screen was built for a sight, so on other
-        /// types this throws inside an async void method.
+        /// A sight shares under its name; an event or event date, which has no poi, under its title.
         /// </summary>
         public async void openShare()
         {
@@ -160,7 +159,7 @@ namespace DalriVik.ViewModels
             {
                 Uri = StaticParameters.SHARE_URL,
                 Text = AppResources.SHARE_BEFORE + Title + AppResources.SHARE_AFTER,
-                Title = poi.name
+                Title = poi?.name ?? Title
             });
 
         }

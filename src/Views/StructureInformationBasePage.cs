@@ -208,9 +208,8 @@ namespace DalriVik.Views
             prevLayout.Children.Add(prevIcon);
             prevLayout.Children.Add(prevLabel);
 
-            // The tap recognizer is attached to this layout, so disabling it through HasPrev also
-            // blocks taps. PrevFrameOpacity only dims the frame and does not block input.
-            prevLayout.SetBinding(IsEnabledProperty, "HasPrev");
+            // The layout stays enabled: past the first step a tap opens the site's steps list.
+            // PrevFrameOpacity only dims the frame.
 
             //NEXT LABEL
 
@@ -252,9 +251,8 @@ namespace DalriVik.Views
             nextLayout.Children.Add(nextIcon);
 
 
-            // Same as the previous button: HasNext gates the taps, and NextFrameOpacity below only
-            // controls the look.
-            nextLayout.SetBinding(IsEnabledProperty, "HasNext");
+            // Same as the previous button: past the last step a tap opens the steps list, and
+            // NextFrameOpacity below only controls the look.
 
 
             Frame nextFrameButton = new Frame
