@@ -274,8 +274,12 @@ namespace DalriVik.Views
             await Navigation.PushAsync(new PoiListPage(poiEventViewModel: poiEventViewModel));
         }
 
+        /// <summary>
+        /// Passes this page's view model along, as openPoiList does for the point list.
+        /// </summary>
         private async void openEventPage()
         {
+            await Navigation.PushAsync(new EventListPage(poiEventViewModel));
         }
 
         private void closeFilterMap(Object sender, EventArgs e)
@@ -321,6 +325,10 @@ namespace DalriVik.Views
             contentGrid.Children.Add(buttonFilterLayout, 0, 0);
             contentGrid.Children.Add(buttonListLayout, 0, 0);
             contentGrid.Children.Add(eventFrame, 0, 0);
+            // The event list sits in a dark row of its own below the map.
+            contentGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(0.6, GridUnitType.Star) });
+            eventLayout.BackgroundColor = (Color)Application.Current.Resources["BackgroundColor"];
+            contentGrid.Children.Add(eventLayout, 0, 1);
             // Must run after filterMapGrinLayout holds the close button, so the type list is
             // placed below it.
             loadAttractionTypes();

@@ -139,7 +139,7 @@ namespace DalriVik.Host
                     add(null, "camera: " + (scanner.IsScanning && scanner.IsAnalyzing ? "scanning" : "paused"));
                     return;
                 case Map map:
-                    add("map", "map: " + map.Pins.Count + " pins");
+                    add("map", "map: " + map.Pins.Count + " pins" + (map.VisibleRegion == null ? "" : FormattableString.Invariant($" around {map.VisibleRegion.Center.Latitude:0.####};{map.VisibleRegion.Center.Longitude:0.####}")));
                     int n = 0;
                     foreach (var pin in map.Pins)
                     {

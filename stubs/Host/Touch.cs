@@ -44,6 +44,11 @@ namespace DalriVik.Host
         // the row holds a single control, which a finger on the row's text would reach.
         public static void Tap(Element target)
         {
+            if (target is Xamarin.Forms.GoogleMaps.Map map)
+            {
+                map.SendMapClicked(map.VisibleRegion?.Center ?? default);
+                return;
+            }
             if (target is View view && view.InputTransparent && view.Parent is Layout<View> layout)
                 target = layout.Children.TakeWhile(child => child != view).Reverse()
                     .FirstOrDefault(child => Grid.GetRow(child) == Grid.GetRow(view) && Grid.GetColumn(child) == Grid.GetColumn(view) && tappable(child)) ?? target;
