@@ -178,6 +178,8 @@ namespace DalriVik.ViewModels
                     setAttractionTypeSelected();
                 }
 
+                // The search filters events, so it starts from the shared list too.
+                events = App.events;
                 if (App.events.Count > 0)
                 {
                     Events = new ObservableCollection<Event>(App.events);
