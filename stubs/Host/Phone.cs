@@ -38,8 +38,11 @@ namespace DalriVik.Host
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
                 if (platform == Device.iOS)
                     DependencyService.RegisterSingleton<IAppTrackingTransparencyPermission>(new TrackingPermission(Setting("TRACKING", "denied") == "granted"));
-                MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => alert(args));
-                MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) => actionSheet(args));
+                // One phone answers at a time, so a restart takes the place of the one before.
+                MessagingCenter.Unsubscribe<Page, AlertArguments>(typeof(Phone), Page.AlertSignalName);
+                MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(typeof(Phone), Page.ActionSheetSignalName);
+                MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Phone), Page.AlertSignalName, (page, args) => alert(args));
+                MessagingCenter.Subscribe<Page, ActionSheetArguments>(typeof(Phone), Page.ActionSheetSignalName, (page, args) => actionSheet(args));
                 loop.AfterEachStep = screen.Update;
 
                 StaticParameters.BASE_URL = backendUrl;
