@@ -183,9 +183,17 @@ namespace DalriVik.Host
         void open(string name)
         {
             var type = typeof(App).Assembly.GetType("DalriVik.Views." + name) ?? throw new InvalidOperationException("no page " + name);
-            var navigation = Screen.Chain().OfType<NavigationPage>().LastOrDefault() ?? throw new InvalidOperationException("no navigation on this screen");
-            navigation.PushAsync((Page)Activator.CreateInstance(type));
+            push((Page)Activator.CreateInstance(type));
         }
+
+        void push(Page page)
+        {
+            var navigation = Screen.Chain().OfType<NavigationPage>().LastOrDefault() ?? throw new InvalidOperationException("no navigation on this screen");
+            navigation.PushAsync(page);
+        }
+
+        // A caller's own page, such as a generic one that open can't build.
+        public string Open(Func<Page> create) => capture(() => push(create()), show: false);
 
         // The camera films a QR code holding the text.
         void scan(string text)

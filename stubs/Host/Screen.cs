@@ -130,7 +130,7 @@ namespace DalriVik.Host
                     add(null, "date: " + date.Date.ToString("yyyy-MM-dd") + " (from " + date.MinimumDate.ToString("yyyy-MM-dd") + ")");
                     return;
                 case Slider slider:
-                    add(null, "slider: " + slider.Value + " of " + slider.Maximum);
+                    add(null, FormattableString.Invariant($"slider: {slider.Value} of {slider.Maximum}"));
                     return;
                 case WebView web:
                     add(null, "web: " + (web.Source is UrlWebViewSource url ? url.Url : "html page"));
