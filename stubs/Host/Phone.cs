@@ -96,7 +96,7 @@ namespace DalriVik.Host
                 {
                     action();
                 }
-                catch (Exception e) when (e is InvalidOperationException || e is System.FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+                catch (Exception e) when (e is InvalidOperationException || e is System.FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is MissingMethodException)
                 {
                     Console.WriteLine("cannot: " + e.Message);
                 }
