@@ -24,8 +24,6 @@ namespace DalriVik.Host
 
         public static string Setting(string name, string fallback) => Environment.GetEnvironmentVariable(name) is string value && value.Length > 0 ? value : fallback;
 
-        public Screen Screen => screen;
-
         // What Forms.Init and the platform project do, then the App is created and started.
         public string Start(string backendUrl, string backendKey, string shareUrl)
         {

@@ -14,15 +14,12 @@ if (string.IsNullOrEmpty(backend))
 }
 
 var phone = new Phone();
-Console.Write(await Task.Run(() => phone.Start(backend, key, Phone.Setting("SHARE_URL", backend + "/app"))));
-await Task.Run(() =>
+Console.Write(phone.Start(backend, key, Phone.Setting("SHARE_URL", backend + "/app")));
+string line;
+while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 {
-    string line;
-    while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
-    {
-        Console.WriteLine("> " + line);
-        Console.Write(phone.Run(line));
-    }
-});
+    Console.WriteLine("> " + line);
+    Console.Write(phone.Run(line));
+}
 if (server != null)
     await server.StopAsync();

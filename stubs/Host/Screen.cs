@@ -81,7 +81,7 @@ namespace DalriVik.Host
             return text.ToString();
         }
 
-        public static string Display(string text)
+        static string Display(string text)
         {
             if (string.IsNullOrEmpty(text))
                 return text;
