@@ -1,6 +1,6 @@
 // Stand-in for the phone around the app: it starts the App as a platform project does, then takes
-// the touch and device commands (show, tap, type, pick, slide, dates, back, open, answer, scan,
-// pin, push) one at a time, each returning what was printed once the app is idle again.
+// the touch and device commands (show, tap, type, pick, slide, swipe, dates, back, open, answer,
+// scan, pin, push) one at a time, each returning what was printed once the app is idle again.
 using System.Globalization;
 using DalriVik.Interfaces;
 using DalriVik.Utils;
@@ -13,6 +13,7 @@ using ZXing.Common;
 using ZXing.Net.Mobile.Forms;
 using ZXing.QrCode;
 using Map = Xamarin.Forms.GoogleMaps.Map;
+using PanCardView;
 
 namespace DalriVik.Host
 {
@@ -67,6 +68,7 @@ namespace DalriVik.Host
                     case "type": the<SearchBar>().Text = argument; break;
                     case "pick": pick(argument); break;
                     case "slide": slide(double.Parse(argument, CultureInfo.InvariantCulture)); break;
+                    case "swipe": swipe(argument == "back" ? -1 : 1); break;
                     case "dates": dates(argument.Split(' ')); break;
                     case "back": back(); break;
                     case "open": open(argument); break;
@@ -154,6 +156,25 @@ namespace DalriVik.Host
             var slider = the<Slider>();
             slider.Value = value;
             ((ISliderController)slider).SendDragCompleted();
+        }
+
+        // A finger swipes the visible carousel one image on, or back: at either end the gallery
+        // follows its Loop property and the cards stop.
+        void swipe(int step)
+        {
+            var carousel = screen.Items().Where(i => !i.InMenu).Select(i => i.Element).FirstOrDefault(e => e is CardsView || e is CarouselView)
+                ?? throw new InvalidOperationException("no carousel on the screen");
+            if (carousel is CarouselView gallery)
+            {
+                int count = gallery.ItemsSource.Cast<object>().Count();
+                int position = gallery.Position + step;
+                gallery.Position = gallery.Loop ? (position + count) % count : Math.Clamp(position, 0, count - 1);
+            }
+            else
+            {
+                var cards = (CardsView)carousel;
+                cards.SelectedIndex = Math.Clamp(cards.SelectedIndex + step, 0, cards.ItemsSource.Count - 1);
+            }
         }
 
         void dates(string[] range)

@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using ZXing.Net.Mobile.Forms;
 using Map = Xamarin.Forms.GoogleMaps.Map;
+using PanCardView;
 
 namespace DalriVik.Host
 {
@@ -162,11 +163,15 @@ namespace DalriVik.Host
                     var all = carousel.ItemsSource?.Cast<object>().ToList();
                     if (all != null && carousel.Position >= 0 && carousel.Position < all.Count && carousel.ItemTemplate != null)
                     {
+                        items.Add(new Shown(carousel, null, null, inMenu));
                         var view = (View)carousel.ItemTemplate.CreateContent();
                         view.BindingContext = all[carousel.Position];
                         walk(view, items, indent, inMenu);
                     }
                     return;
+                case CardsView cards when cards.ItemsSource?.Count > 0:
+                    items.Add(new Shown(cards, null, null, inMenu));
+                    break;
             }
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 walk(child, items, indent, inMenu);

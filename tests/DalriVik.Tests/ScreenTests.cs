@@ -115,9 +115,12 @@ namespace DalriVik.Tests
         [Fact]
         public void SungPathsListSearchAndPlayOneTrackAtATime()
         {
-            Assert.Contains("  Sung Pizzo\n  [chevron-right]", openFromSite("SungPathListPage"));
+            Assert.Contains("  Sung Pizzo\n  [chevron-right]\n-\n", openFromSite("SungPathListPage"));
             Assert.Contains("No sung paths found", Run("type tarantella", "show"));
-            var path = Run("type cantata", "tap Sung Pizzo", "show");
+            var found = Run("type cantata", "show");
+            Assert.Contains("Sung Pizzo", found);
+            Assert.DoesNotContain("Tropea in song", found);
+            var path = Run("tap Sung Pizzo", "show");
             Assert.Contains("pin 1: The tuna fishery at 38.7362;16.1575 [1]\npin 2: The square at 38.7349;16.1601 [2]\npin 3: Piedigrotta at 38.7447;16.1614 [3]\n", path);
             Assert.Contains("audio: play " + backend.Url + "/media/tappa-31-en.wav", Run("tap La tonnara"));
             Run("tap La piazza");

@@ -111,8 +111,14 @@ namespace DalriVik.Tests
         {
             Start();
             Run("tap Visit the Murat Castle");
-            Assert.EndsWith("==  ==\ntoolbar: QrCode\n(image " + backend.Url + "/images/murat-1.jpg)\n[exit.png]\n", Run("tap murat-1.jpg", "show"));
+            Assert.Contains("(image " + backend.Url + "/images/murat-2.jpg)\n[play]", Run("swipe", "show"));
+            Assert.EndsWith("==  ==\ntoolbar: QrCode\n(image " + backend.Url + "/images/murat-2.jpg)\n[exit.png]\n", Run("tap murat-2.jpg", "show"));
+            Assert.Contains("/images/murat-3.jpg)\n[exit.png]", Run("swipe", "show"));
             Assert.Contains("== Murat Castle ==", Run("tap exit.png", "show"));
+            Start();
+            Run("tap Visit the Piedigrotta Church", "tap Visit the steps", "tap The cave entrance", "swipe");
+            Assert.Contains("/images/tappa-10-2.jpg)\n[exit.png]", Run("tap tappa-10-2.jpg", "show"));
+            Assert.Contains("== The cave entrance ==", Run("tap exit.png", "show"));
         }
 
         [Fact]
