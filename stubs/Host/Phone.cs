@@ -129,7 +129,9 @@ namespace DalriVik.Host
             args.SetResult(result);
         }
 
-        T the<T>() where T : Element => screen.Items().Where(i => !i.InMenu).Select(i => i.Element).OfType<T>().FirstOrDefault()
+        IEnumerable<Element> onPage() => screen.Items().Where(i => !i.InMenu).Select(i => i.Element);
+
+        T the<T>() where T : Element => onPage().OfType<T>().FirstOrDefault()
             ?? throw new InvalidOperationException("no " + typeof(T).Name + " on the screen");
 
         // A tap lands on the first thing showing the text (the same text, else a text containing it).
@@ -162,7 +164,7 @@ namespace DalriVik.Host
         // follows its Loop property and the cards stop.
         void swipe(int step)
         {
-            var carousel = screen.Items().Where(i => !i.InMenu).Select(i => i.Element).FirstOrDefault(e => e is CardsView || e is CarouselView)
+            var carousel = onPage().FirstOrDefault(e => e is CardsView || e is CarouselView)
                 ?? throw new InvalidOperationException("no carousel on the screen");
             if (carousel is CarouselView gallery)
             {
