@@ -57,8 +57,8 @@ namespace DalriVik.Helper
         public static async Task<String> currentPosition(BasePage p) 
         {
             var status = await CrossPermissions.Current.CheckPermissionStatusAsync<LocationPermission>();
-            // Only requests permission when not already granted; the result of the request is not
-            // checked before reading the location.
+            // Only requests permission when not already granted; if it is still not granted, no
+            // position is read and null is returned.
             if (status != PermissionStatus.Granted)
             {
                 
@@ -67,9 +67,11 @@ namespace DalriVik.Helper
                     await p.DisplayAlert("Need location", "Gonna need that location", "OK");
                 }
 
-                await CrossPermissions.Current.RequestPermissionAsync<LocationPermission>();
+                status = await CrossPermissions.Current.RequestPermissionAsync<LocationPermission>();
 
             } 
+            if (status != PermissionStatus.Granted)
+                return null;
 
             var locator = CrossGeolocator.Current;
             // Accuracy target in metres.
@@ -77,10 +79,13 @@ namespace DalriVik.Helper
 
             await Task.Delay(100);
 
-            // Half-second timeout; the last argument asks the plugin to include heading data.
-            var position = await locator.GetPositionAsync(TimeSpan.FromSeconds(0.5), null, true);
+            // Ten-second timeout, time enough for a first fix; the last argument asks the plugin to
+            // include heading data.
+            var position = await locator.GetPositionAsync(TimeSpan.FromSeconds(10), null, true);
 
-            // Throws if GetPositionAsync returned no position.
+            // No position gives null too.
+            if (position == null)
+                return null;
             return position.Latitude.ToString() + ";" + position.Longitude.ToString();
            
         }

@@ -5,7 +5,7 @@ namespace DalriVik.Models
     /// <summary>
     /// Data holder for an extra block; json_content holds raw JSON text.
     /// </summary>
-    public class Extra : ContentPage
+    public class Extra
     {
         public int id { get; set; }
         public string name { get; set; }

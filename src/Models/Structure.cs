@@ -130,12 +130,15 @@ namespace DalriVik.Models
             });
 
             //Aspetta che la traccia audio sia completata e setta il Play a false
-            _mediaInfo.MediaItemFinished += (sender, args) =>
-            {
-                IsPlaying = false;
-
-            };
+            _mediaInfo.MediaItemFinished -= Current_MediaItemFinished;
+            _mediaInfo.MediaItemFinished += Current_MediaItemFinished;
         
+        }
+
+        void Current_MediaItemFinished(object sender, MediaManager.Media.MediaItemEventArgs args)
+        {
+            IsPlaying = false;
+
         }
 
         public List<Structure> children { get; set; }

@@ -104,8 +104,7 @@ namespace DalriVik.Utils
                 viewModel.PerformStopAudio();
             };
 
-            // Row 0 takes 30% and row 1 takes 70%, but the labels are placed at row index 2,
-            // beyond the defined rows.
+            // Row 0 takes 30% and holds the time labels; row 1 takes 70% and holds the slider.
             Grid secondColumnGrid = new Grid
             {
                 RowDefinitions =
@@ -172,7 +171,7 @@ namespace DalriVik.Utils
             };
 
             // Grid.Children.Add takes (column, row).
-            secondColumnGrid.Children.Add(stack, 0, 2); //x position, y position
+            secondColumnGrid.Children.Add(stack, 0, 0); //x position, y position
             secondColumnGrid.Children.Add(audioSlider, 0, 1);
 
             centerGrid.Children.Add(playbuttonStack, 1, 0);

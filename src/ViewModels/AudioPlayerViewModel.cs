@@ -174,9 +174,8 @@ namespace DalriVik.ViewModels
 
             Duration = (int)CrossMediaManager.Current.Duration.TotalSeconds;
 
-            // Seconds are not zero-padded here, so 3 min 5 s shows as "3.5", unlike the position
-            // string.
-            DurationString = CrossMediaManager.Current.Duration.Minutes + "." + CrossMediaManager.Current.Duration.Seconds; ;
+            // Seconds are zero-padded, as in the position string, so 3 min 5 s shows as "3.05".
+            DurationString = CrossMediaManager.Current.Duration.Minutes + "." + CrossMediaManager.Current.Duration.Seconds.ToString("00"); ;
 
         }
 
@@ -223,12 +222,15 @@ namespace DalriVik.ViewModels
             }
             else
             {
-                // Handlers are added on every fresh start and never removed, so later starts stack
-                // them.
+                // Handlers are added on every fresh start, once: any left from a start that ran to
+                // its end are removed first, and a stop removes them all.
+                CrossMediaManager.Current.StateChanged -= Audio_State_Changed;
                 CrossMediaManager.Current.StateChanged += Audio_State_Changed;
+                CrossMediaManager.Current.MediaItemFinished -= Current_MediaItemFinished;
                 CrossMediaManager.Current.MediaItemFinished += Current_MediaItemFinished;
                 await CrossMediaManager.Current.Play(Url);
                 // Position updates are subscribed only after Play has returned.
+                CrossMediaManager.Current.PositionChanged -= Current_PositionChanged;
                 CrossMediaManager.Current.PositionChanged += Current_PositionChanged;
 
                 AudioIcon = "\uf04c";
@@ -241,7 +243,9 @@ namespace DalriVik.ViewModels
 
             await CrossMediaManager.Current.Stop();
             AudioIcon = "\uf04b";
-
+            CrossMediaManager.Current.StateChanged -= Audio_State_Changed;
+            CrossMediaManager.Current.MediaItemFinished -= Current_MediaItemFinished;
+            CrossMediaManager.Current.PositionChanged -= Current_PositionChanged;
 
         }
 

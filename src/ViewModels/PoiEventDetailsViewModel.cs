@@ -111,9 +111,8 @@ namespace DalriVik.ViewModels
 
 
         /// <summary>
-        /// The type here is compared with "attraction" and "structure", while the constructor only
-        /// accepts "poi", "event" and "occurrence". A view model built by that constructor
-        /// therefore shares nothing through this command.
+        /// The type is one of those the constructor accepts: a sight ("poi") shares under its
+        /// name, an event or event date under its title.
         /// </summary>
         public ICommand PerformOpenShare
         {
@@ -122,7 +121,7 @@ namespace DalriVik.ViewModels
                 string url = StaticParameters.SHARE_URL;
                 try
                 {
-                    if (type.Equals("attraction"))
+                    if (type.Equals("poi"))
                     {
                         await Xamarin.Essentials.Share.RequestAsync(new Xamarin.Essentials.ShareTextRequest
                         {
@@ -131,7 +130,7 @@ namespace DalriVik.ViewModels
                             Title = poi.name
                         });
                     }
-                    if (type.Equals("structure"))
+                    if (type.Equals("event") || type.Equals("occurrence"))
                     {
                         await Xamarin.Essentials.Share.RequestAsync(new Xamarin.Essentials.ShareTextRequest
                         {

@@ -216,8 +216,8 @@ namespace DalriVik.ViewModels
             double top = -180;
 
             // The try wraps each sight on its own, so a sight with a missing type or position is
-            // only logged and skipped. The region move runs inside the loop after every sight,
-            // even unselected ones.
+            // only logged and skipped. Once a pin is placed, the region move runs inside the loop
+            // after every sight, even unselected ones.
             foreach (Attraction poi in App.pois)
             {
                 try
@@ -269,14 +269,16 @@ namespace DalriVik.ViewModels
                     }
 
                     // The ±0.02 degree margin widens the box on each side. With no selected sight
-                    // the values stay at -180/180, and the bounds are built from those values.
+                    // the values stay at -180/180, so the map is left where it is.
                     Point centerPosition = new Point(left+0.02, top+0.02);
                     Point positionSpan = new Point(right - 0.02, bottom - 0.02);
-                    Bounds boundsRect = new Bounds(centerPosition, positionSpan);
+                    // The south-west corner comes first: the smallest latitude and longitude.
+                    Bounds boundsRect = new Bounds(positionSpan, centerPosition);
 
-                    map.MoveToRegion(
-                        Xamarin.Forms.GoogleMaps.MapSpan.FromBounds(boundsRect),
-                        true);
+                    if (map.Pins.Count > 0)
+                        map.MoveToRegion(
+                            Xamarin.Forms.GoogleMaps.MapSpan.FromBounds(boundsRect),
+                            true);
 
                 }
                 catch (Exception ex) { Console.WriteLine(ex.Message); }

@@ -376,9 +376,9 @@ namespace DalriVik.ViewModels
                 if (structure.content != null && structure.content.title != null)
                 {
                     Name = structure.content.title;
-                    // Description text equal to AppResources.NOTITLE or empty counts as no text. A
-                    // null description leaves HasTextualContent unchanged.
-                    if (structure.content.description != null && (structure.content.description.Equals(AppResources.NOTITLE) || structure.content.description.Equals("")))
+                    // Description text that is null, equal to AppResources.NOTITLE or empty counts as
+                    // no text.
+                    if (structure.content.description == null || structure.content.description.Equals(AppResources.NOTITLE) || structure.content.description.Equals(""))
                     {
                         HasTextualContent = false;
                     }

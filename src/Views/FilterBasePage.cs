@@ -67,15 +67,15 @@ namespace DalriVik.Views
             cityList.SelectedIndexChanged += new EventHandler(CityList_SelectedIndexChanged);
             distance = getDistSlider();
             distance.Value = App.eventDistance;
-            // The starting text is not rounded, so a stored value such as 12.6 shows as "12.6 Km"
-            // until the slider is first moved.
+            // The starting text is not rounded; the stored value was snapped to a step when it was
+            // chosen.
             Label distanceValue = new Label { Text = string.Format("{0} Km", distance.Value), TextColor = (Color)Application.Current.Resources["LightGray"], FontSize = 14, HorizontalOptions = LayoutOptions.EndAndExpand };
             distance.ValueChanged += delegate (object sender, ValueChangedEventArgs args)
             {
-                // Only the label is rounded to the nearest multiple of 5; distance.Value keeps the
-                // raw slider position, and that raw value is what the apply handlers save and
-                // send. Math.Round rounds halves to even: 12.6 gives 2.52, then 3, then "15 Km",
-                // but 12.5 gives 2.5, then 2, then "10 Km".
+                // The slider snaps to the nearest multiple of 5, so the label shows the value that
+                // the apply handlers save and send. Math.Round rounds halves to even: 12.6 gives
+                // 2.52, then 3, then 15 km, but 12.5 gives 2.5, then 2, then 10 km.
+                distance.Value = Math.Round(args.NewValue / STEP_VALUE) * STEP_VALUE;
                 distanceValue.Text = String.Format("{0} Km", Math.Round(args.NewValue / 5.0) * 5.0);
             };
             distanceLayout.Children.Add(distLabel);
@@ -182,6 +182,7 @@ namespace DalriVik.Views
         {
             this.type = type;
             this.poiListViewModel = poiListViewModel;
+            this.poiEventViewModel = poiEventViewModel;
             this.Title = "Filtra per";
             mainStackLayout = new StackLayout { VerticalOptions = LayoutOptions.FillAndExpand };
             cityStackLayout = new StackLayout
@@ -222,9 +223,9 @@ namespace DalriVik.Views
             Label distanceValue = new Label { Text = String.Format("{0} Km", distance.Value), TextColor = (Color)Application.Current.Resources["LightGray"], FontSize = 14, HorizontalOptions = LayoutOptions.EndAndExpand };
             distance.ValueChanged += delegate (object sender, ValueChangedEventArgs args)
             {
-                // Same rounding as the event constructor: only the label snaps to steps of 5,
-                // while distance.Value stays unrounded, so 12.6 shows "15 Km" but 12.6 is what
-                // gets saved and sent.
+                // Same rounding as the event constructor: the slider snaps to steps of 5, so 12.6
+                // shows "15 Km" and 15 is what gets saved and sent.
+                distance.Value = Math.Round(args.NewValue / STEP_VALUE) * STEP_VALUE;
                 distanceValue.Text = String.Format("{0} Km", Math.Round(args.NewValue / 5.0) * 5.0);
             };
 
@@ -315,7 +316,8 @@ namespace DalriVik.Views
                 distance_filter = (1000 * distance.Value).ToString();
             }
 
-            poiListViewModel.loadRemoteData(distance_filter);
+            // The events constructor has no places list to reload; the distance is only saved.
+            poiListViewModel?.loadRemoteData(distance_filter);
             await Navigation.PopModalAsync();
         }
         private async void BtnApply_Clicked_Event(object sender, EventArgs e)

@@ -50,7 +50,7 @@ namespace DalriVik.Views
 
             this.iconImageSearch = new Image()
             {
-                Source = "filter_icon.png",
+                Source = "search.png",
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 HorizontalOptions = LayoutOptions.EndAndExpand,
             };

@@ -23,7 +23,7 @@ namespace DalriVik.Views
             {
                 WebView webView = new WebView
                 {
-                    Source = "http://www.bibliando.it",
+                    Source = "https://www.bibliando.it",
                     HeightRequest = 1000,
                     WidthRequest = 1000,
                 };

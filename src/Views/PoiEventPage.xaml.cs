@@ -338,6 +338,7 @@ namespace DalriVik.Views
 
             map.SelectedPinChanged += Map_SelectedPinChanged;
             map.MapClicked += Map_MapClicked;
+            map.CameraMoveStarted += Map_CameraMoveStarted;
 
 
         }

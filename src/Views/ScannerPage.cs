@@ -130,8 +130,9 @@ namespace DalriVik.Views
         {
             base.OnAppearing();
 
-            // Turns analysis back on each time the page reappears, including after returning from
-            // a detail page opened by a scan.
+            // Turns the camera and analysis back on each time the page reappears, including after
+            // returning from a detail page opened by a scan.
+            zxing.IsScanning = true;
             zxing.IsAnalyzing = true;
         }
 
@@ -139,6 +140,8 @@ namespace DalriVik.Views
         {
             base.OnDisappearing();
 
+            // The camera stops while the page is hidden, and OnAppearing starts it again.
+            zxing.IsScanning = false;
 
         }
     }

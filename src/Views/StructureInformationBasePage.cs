@@ -36,6 +36,7 @@ namespace DalriVik.Views
         CardsView cardsView;
         int id;
         Slider audioSlider;
+        bool replaced;
 
         public StructureInformationBasePage(int id, StructureInformationBasePage previousPage = null)
         {
@@ -471,11 +472,13 @@ namespace DalriVik.Views
             {
                 await Navigation.PushAsync(new ItemInformationBasePage("poi", viewModel.MainAttraction.id, "structures"));
             }
-            else
+            else if (!replaced)
             {
                 // The new page is pushed before this one is removed, so the stack is never left
                 // without a visible page. Removing this page keeps stepping from filling the back
-                // stack: going back returns to whatever opened the first structure.
+                // stack: going back returns to whatever opened the first structure. A second tap
+                // while the new page opens is ignored, so this page is replaced only once.
+                replaced = true;
                 await Navigation.PushAsync(new StructureInformationBasePage(viewModel.IdPrev, this));
                 Navigation.RemovePage(this);
             }
@@ -489,8 +492,9 @@ namespace DalriVik.Views
             {
                 await Navigation.PushAsync(new ItemInformationBasePage("poi", viewModel.MainAttraction.id, "structures"));
             }
-            else
+            else if (!replaced)
             {
+                replaced = true;
                 await Navigation.PushAsync(new StructureInformationBasePage(viewModel.IdNext, this));
                 Navigation.RemovePage(this);
             }

@@ -140,7 +140,7 @@ namespace DalriVik.Host
                     add(null, "camera: " + (scanner.IsScanning && scanner.IsAnalyzing ? "scanning" : "paused"));
                     return;
                 case Map map:
-                    add("map", "map: " + map.Pins.Count + " pins" + (map.VisibleRegion == null ? "" : FormattableString.Invariant($" around {map.VisibleRegion.Center.Latitude:0.####};{map.VisibleRegion.Center.Longitude:0.####}")));
+                    add("map", "map: " + map.Pins.Count + " pins" + (map.VisibleRegion == null ? "" : FormattableString.Invariant($" around {map.VisibleRegion.Center.Latitude:0.####};{map.VisibleRegion.Center.Longitude:0.####} spanning {map.VisibleRegion.LatitudeDegrees:0.####};{map.VisibleRegion.LongitudeDegrees:0.####}")));
                     int n = 0;
                     foreach (var pin in map.Pins)
                     {

@@ -1,11 +1,13 @@
 // Stand-in for the Xam.Plugin.Geolocator package, which no registry here serves. It plays the
-// GPS: its fix comes from the GPS_POSITION setting ("LAT;LON"), and it is unavailable while that
-// setting is empty.
+// GPS: its fix comes from the GPS_POSITION setting ("LAT;LON") after the GPS_DELAY setting's
+// seconds, it is unavailable while GPS_POSITION is empty, and it reads nothing without the
+// location permission.
 using System;
 using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
 using Plugin.Geolocator.Abstractions;
+using Plugin.Permissions;
 
 namespace Plugin.Geolocator.Abstractions
 {
@@ -31,16 +33,26 @@ namespace Plugin.Geolocator
         public bool IsGeolocationAvailable => !string.IsNullOrEmpty(setting);
         public double DesiredAccuracy { get; set; }
 
-        public Task<Position> GetPositionAsync(TimeSpan? timeout = null, CancellationToken? token = null, bool includeHeading = false)
+        public async Task<Position> GetPositionAsync(TimeSpan? timeout = null, CancellationToken? token = null, bool includeHeading = false)
         {
             if (!IsGeolocationAvailable)
                 throw new InvalidOperationException("No GPS position");
+            if (!CrossPermissions.Current.LocationGranted)
+                throw new InvalidOperationException("No location permission");
+            var delay = Environment.GetEnvironmentVariable("GPS_DELAY") is string seconds && seconds.Length > 0
+                ? TimeSpan.FromSeconds(double.Parse(seconds, CultureInfo.InvariantCulture)) : TimeSpan.Zero;
+            if (timeout.HasValue && timeout.Value < delay)
+            {
+                await Task.Delay(timeout.Value);
+                throw new TaskCanceledException("No GPS fix within the timeout");
+            }
+            await Task.Delay(delay);
             var parts = setting.Split(';');
-            return Task.FromResult(new Position
+            return new Position
             {
                 Latitude = double.Parse(parts[0], CultureInfo.InvariantCulture),
                 Longitude = double.Parse(parts[1], CultureInfo.InvariantCulture)
-            });
+            };
         }
     }
 }

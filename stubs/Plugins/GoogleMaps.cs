@@ -66,11 +66,12 @@ namespace Xamarin.Forms.GoogleMaps
             return new MapSpan(center, latitudeDegrees, latitudeDegrees / Math.Cos(center.Latitude * Math.PI / 180));
         }
 
-        // The span covers both corners, whichever way round they are given.
+        // The span runs from the south-west corner to the north-east one, so corners given the
+        // wrong way round make it negative.
         public static MapSpan FromBounds(Bounds bounds)
         {
             var center = new Position((bounds.SouthWest.Latitude + bounds.NorthEast.Latitude) / 2, (bounds.SouthWest.Longitude + bounds.NorthEast.Longitude) / 2);
-            return new MapSpan(center, Math.Abs(bounds.NorthEast.Latitude - bounds.SouthWest.Latitude), Math.Abs(bounds.NorthEast.Longitude - bounds.SouthWest.Longitude));
+            return new MapSpan(center, bounds.NorthEast.Latitude - bounds.SouthWest.Latitude, bounds.NorthEast.Longitude - bounds.SouthWest.Longitude);
         }
     }
 
@@ -168,6 +169,7 @@ namespace Xamarin.Forms.GoogleMaps
         public event EventHandler<PinClickedEventArgs> PinClicked;
         public event EventHandler<SelectedPinChangedEventArgs> SelectedPinChanged;
         public event EventHandler<MapClickedEventArgs> MapClicked;
+        public event EventHandler<CameraMoveStartedEventArgs> CameraMoveStarted;
 
         public Pin SelectedPin
         {
@@ -181,8 +183,10 @@ namespace Xamarin.Forms.GoogleMaps
             }
         }
 
+        // A move made by code, not by a gesture.
         public void MoveToRegion(MapSpan mapSpan, bool animate = true)
         {
+            CameraMoveStarted?.Invoke(this, new CameraMoveStartedEventArgs());
             VisibleRegion = mapSpan;
         }
 

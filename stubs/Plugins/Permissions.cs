@@ -1,5 +1,7 @@
 // Stand-in for the Plugin.Permissions package, which no registry here serves: the phone's
-// permission prompt, which grants the location. Its answers are Xamarin.Essentials' PermissionStatus.
+// permission prompt, answered from the LOCATION_PERMISSION setting (granted, unless it says
+// "denied"). Its answers are Xamarin.Essentials' PermissionStatus.
+using System;
 using System.Threading.Tasks;
 using Plugin.Permissions.Abstractions;
 using Xamarin.Essentials;
@@ -26,17 +28,22 @@ namespace Plugin.Permissions
 
     public class PermissionsImplementation
     {
-        bool granted;
+        bool asked;
+
+        static PermissionStatus answer => Environment.GetEnvironmentVariable("LOCATION_PERMISSION") == "denied" ? PermissionStatus.Denied : PermissionStatus.Granted;
+
+        // Whether the app may read the location: the user was asked and allowed it.
+        internal bool LocationGranted => asked && answer == PermissionStatus.Granted;
 
         public Task<PermissionStatus> CheckPermissionStatusAsync<T>() where T : BasePermission, new()
-            => Task.FromResult(granted ? PermissionStatus.Granted : PermissionStatus.Unknown);
+            => Task.FromResult(asked ? answer : PermissionStatus.Unknown);
 
         public Task<bool> ShouldShowRequestPermissionRationaleAsync(Permission permission) => Task.FromResult(false);
 
         public Task<PermissionStatus> RequestPermissionAsync<T>() where T : BasePermission, new()
         {
-            granted = true;
-            return Task.FromResult(PermissionStatus.Granted);
+            asked = true;
+            return Task.FromResult(answer);
         }
     }
 }

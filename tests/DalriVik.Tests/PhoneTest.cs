@@ -41,7 +41,7 @@ namespace DalriVik.Tests
         {
             this.backend = backend;
             Environment.SetEnvironmentVariable("PREFERENCES_FILE", preferences);
-            foreach (var setting in new[] { "PLATFORM", "TRACKING", "GPS_POSITION" })
+            foreach (var setting in new[] { "PLATFORM", "TRACKING", "GPS_POSITION", "GPS_DELAY", "LOCATION_PERMISSION" })
                 Environment.SetEnvironmentVariable(setting, null);
         }
 

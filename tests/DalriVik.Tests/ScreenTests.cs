@@ -27,7 +27,7 @@ namespace DalriVik.Tests
             Assert.Equal("Tutte", App.attractionTypes[0].name);
             Assert.Equal("Tutte", App.organizations[0].name);
             Assert.Equal(6, pins(map));
-            Assert.Contains("map: 6 pins around 38.7109;16.0284", map);
+            Assert.Contains("map: 6 pins around 38.7109;16.0284 spanning 0.1077;0.3061\n", map);
             Assert.Contains("Upcoming events\n(image filter_white.png)\n-\n  (image " + backend.Url + "/images/festa-piedigrotta.jpg)\n  02/07/2024 - 18:30\n  Piedigrotta Feast", map);
 
             var card = Run("pin 2", "show");
@@ -62,13 +62,20 @@ namespace DalriVik.Tests
             var tropea = Run("type", "tap filter_icon.png", "pick Tropea", "tap Applica", "show");
             Assert.DoesNotContain("Pizzo", tropea);
             Assert.Contains("Diocesan Museum", tropea);
-            var withoutGps = Run("tap filter_icon.png", "pick Pizzo", "slide 1", "tap Applica", "show");
+            var withoutGps = Run("tap filter_icon.png", "pick Pizzo", "slide 5", "tap Applica", "show");
             Assert.Contains("alert: Errore Posizione: Non è stato possibile rilavare la tua posizione", withoutGps);
             Assert.Contains("Sea Museum", withoutGps);
-            Environment.SetEnvironmentVariable("GPS_POSITION", "38.7447;16.1614");
+            // Five km from a point north of Pizzo, with a first fix that takes a second.
+            Environment.SetEnvironmentVariable("GPS_POSITION", "38.782;16.155");
+            Environment.SetEnvironmentVariable("GPS_DELAY", "1");
             var near = Run("tap filter_icon.png", "tap Applica", "show");
             Assert.Contains("Seggiola Beach", near);
             Assert.DoesNotContain("Sea Museum", near);
+            // Without the permission there is no position, so no distance applies.
+            Environment.SetEnvironmentVariable("LOCATION_PERMISSION", "denied");
+            var denied = Run("tap filter_icon.png", "tap Applica", "show");
+            Assert.DoesNotContain("alert:", denied);
+            Assert.Contains("Sea Museum", denied);
         }
 
         [Fact]
@@ -85,8 +92,9 @@ namespace DalriVik.Tests
             Assert.Contains("Concert at the Castle", range);
             Assert.Contains("Tartufo Festival", range);
             Assert.DoesNotContain("Piedigrotta Feast", range);
-            Environment.SetEnvironmentVariable("GPS_POSITION", "38.7350;16.1596");
-            var near = Run("tap filter_icon.png", "slide 0.03", "tap Applica", "show");
+            // Five km west of the castle: the concert lies just within, the festival just beyond.
+            Environment.SetEnvironmentVariable("GPS_POSITION", "38.7462;16.104");
+            var near = Run("tap filter_icon.png", "slide 5", "tap Applica", "show");
             Assert.Contains("Concert at the Castle", near);
             Assert.DoesNotContain("Tartufo Festival", near);
             var reset = Run("tap filter_icon.png", "tap Reset", "show");
@@ -135,7 +143,7 @@ namespace DalriVik.Tests
         public void BookstoreShowsTheWebOrOniOSWithoutConsentTheAlert()
         {
             Assert.Contains("== Bookstore ==\ntoolbar: QrCode\nmenu: Home", openFromSite("LibreriesPage"));
-            Assert.Contains("web: http://www.bibliando.it", Show());
+            Assert.Contains("web: https://www.bibliando.it", Show());
             Environment.SetEnvironmentVariable("PLATFORM", "iOS");
             var refused = openFromSite("LibreriesPage");
             Assert.Contains("alert: Tracciamento dati: Devi consentire il tracciamento", refused);
@@ -151,7 +159,7 @@ namespace DalriVik.Tests
                 new Attraction { name = "Chiesa", organizations = new List<Organization> { new Organization { name = "Pizzo" } }, position = new GeoPosition { address = "Via Prangi" }, type = new AttractionType { color = "#8E44AD" } }
             };
             phone.Open(() => new ItemListBasePage<Attraction>(items, "poi"));
-            Assert.Contains("entry:  (Cerca...)\n(image filter_icon.png)\n(image filter_icon.png)\n-\n  (image )\n  Chiesa\n  Pizzo\n  Via Prangi\n", Show());
+            Assert.Contains("entry:  (Cerca...)\n(image search.png)\n(image filter_icon.png)\n-\n  (image )\n  Chiesa\n  Pizzo\n  Via Prangi\n", Show());
         }
     }
 }

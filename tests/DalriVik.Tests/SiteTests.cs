@@ -49,7 +49,7 @@ namespace DalriVik.Tests
         {
             Start();
             var info = Run("tap Visit the Piedigrotta Church", "tap Info", "show");
-            Assert.Contains("map: 1 pins around 38.7447;16.1614\npin 1: Chiesa di Piedigrotta at 38.7447;16.1614", info);
+            Assert.Contains("map: 1 pins around 38.7447;16.1614 spanning 0.0289;0.0371\npin 1: Chiesa di Piedigrotta at 38.7447;16.1614", info);
             Assert.Contains("Address\nVia Riviera Prangi, 89812 Pizzo (VV)\nContacts\nPhone: +39 0963 531 111\n", info);
             Assert.Contains("Opening hours\nEstate - 9:00 - 13:00, 15:00 - 20:00\nInverno - 9:00 - 13:00, 15:00 - 17:30\nNotices\nLavori - ", info);
             Assert.Contains("map: navigate to 38.7447;16.1614 \"Piedigrotta Church\"", Run("pin 1"));
@@ -76,6 +76,10 @@ namespace DalriVik.Tests
             Assert.Contains("[pause]\n1.05\n1.30\nslider: 65 of 90\n", Show());
             Assert.Contains("[play]\n1.05", Run("tap pause", "show"));
             Assert.Contains("audio: stop", Run("tap Visit the steps"));
+            // Played again after the stop, the guide runs to its end and stops once.
+            Run("back", "tap play", "slide 89");
+            Thread.Sleep(2500);
+            Assert.Equal("audio: finished " + backend.Url + "/media/piedigrotta-en.wav\naudio: stop\n", Run(""));
         }
 
         [Fact]
