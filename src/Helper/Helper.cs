@@ -91,7 +91,7 @@ namespace DalriVik.Helper
         }
 
         /*Questa funzione apre la mappa alla posizione indicata*/
-        public static async Task NavigateToBuilding25(Location location, string attractionName)
+        public static async Task NavigateToLocation(Location location, string attractionName)
         {
       
             var options = new MapLaunchOptions {  Name = attractionName};

@@ -103,7 +103,7 @@ namespace DalriVik.Models
         public async void PlayAudio()
         {
 
-            var _mediaInfo = CrossMediaManager.Current;
+            var mediaManager = CrossMediaManager.Current;
             
             if (this.isPlaying)
             {
@@ -112,7 +112,7 @@ namespace DalriVik.Models
                 await CrossMediaManager.Current.Stop();
                 this.IsPlaying = false;
             } else {
-                await _mediaInfo.Play(content.audio_guide.path);
+                await mediaManager.Play(content.audio_guide.path);
                 IsPlaying = true;
 
             }
@@ -122,16 +122,16 @@ namespace DalriVik.Models
             // toggled off.
             Device.StartTimer(TimeSpan.FromMilliseconds(500), () =>
             {
-                Duration = _mediaInfo.Duration;
+                Duration = mediaManager.Duration;
                 // Slider range in seconds, e.g. a 3:20 track gives 200.
                 Maximum = _duration.TotalSeconds;
-                PositionTrack = _mediaInfo.Position;
+                PositionTrack = mediaManager.Position;
                 return this.IsPlaying;
             });
 
             //Aspetta che la traccia audio sia completata e setta il Play a false
-            _mediaInfo.MediaItemFinished -= Current_MediaItemFinished;
-            _mediaInfo.MediaItemFinished += Current_MediaItemFinished;
+            mediaManager.MediaItemFinished -= Current_MediaItemFinished;
+            mediaManager.MediaItemFinished += Current_MediaItemFinished;
         
         }
 

@@ -111,32 +111,32 @@ namespace DalriVik.Utils
                     a.SetColors(false);
                 });
                 App.pois.Where(p => p.type.id == attraction.id).ToList().ForEach(p => p.type.IsSelected = true);
-                AttractionType all = App.attractionTypes.FirstOrDefault(a => a.id == attraction.id);
-                if (all != null)
+                AttractionType currentType = App.attractionTypes.FirstOrDefault(a => a.id == attraction.id);
+                if (currentType != null)
                 {
-                    all.IsSelected = true;
-                    all.SetColors(true);
+                    currentType.IsSelected = true;
+                    currentType.SetColors(true);
                 }
             }
             else if (attraction.id != -1 && !App.attractionTypes[0].IsSelected && !attraction.IsSelected)
             {
                 App.pois.Where(p => p.type.id == attraction.id).ToList().ForEach(p => p.type.IsSelected = true);
-                AttractionType all = App.attractionTypes.FirstOrDefault(a => a.id == attraction.id);
-                if (all != null)
+                AttractionType currentType = App.attractionTypes.FirstOrDefault(a => a.id == attraction.id);
+                if (currentType != null)
                 {
-                    all.IsSelected = true;
-                    all.SetColors(true);
+                    currentType.IsSelected = true;
+                    currentType.SetColors(true);
                 }
             }
             else
             {
                 attraction.setSelected(false);
                 App.pois.Where(p => p.type.id == attraction.id).ToList().ForEach(p => p.type.IsSelected = false);
-                AttractionType all = App.attractionTypes.FirstOrDefault(a => a.id == attraction.id);
-                if (all != null)
+                AttractionType currentType = App.attractionTypes.FirstOrDefault(a => a.id == attraction.id);
+                if (currentType != null)
                 {
-                    all.IsSelected = false;
-                    all.SetColors(false);
+                    currentType.IsSelected = false;
+                    currentType.SetColors(false);
                 }
             }
 

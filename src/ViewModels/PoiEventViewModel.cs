@@ -202,7 +202,7 @@ namespace DalriVik.ViewModels
         }
 
         /// <summary>
-        /// Latitude goes into left and right, and longitude into top and bottom, despite the names.
+        /// The box of the selected sights is kept as the largest and smallest latitude and longitude.
         /// Starting at ±180 means the first selected sight always replaces them.
         /// </summary>
         public void loadPinInMap()
@@ -210,10 +210,10 @@ namespace DalriVik.ViewModels
 
             map.Pins.Clear();
 
-            double right = 180;
-            double left = -180;
-            double bottom = 180;
-            double top = -180;
+            double minLatitude = 180;
+            double maxLatitude = -180;
+            double minLongitude = 180;
+            double maxLongitude = -180;
 
             // The try wraps each sight on its own, so a sight with a missing type or position is
             // only logged and skipped. Once a pin is placed, the region move runs inside the loop
@@ -224,22 +224,22 @@ namespace DalriVik.ViewModels
                 {
                     if (poi.type.IsSelected)
                     {
-                        if (poi.position.latitude > left)
+                        if (poi.position.latitude > maxLatitude)
                         {
-                            left = poi.position.latitude;
+                            maxLatitude = poi.position.latitude;
                         }
-                        if (poi.position.latitude < right)
+                        if (poi.position.latitude < minLatitude)
                         {
-                            right = poi.position.latitude;
+                            minLatitude = poi.position.latitude;
                         }
 
-                        if (poi.position.longitude > top)
+                        if (poi.position.longitude > maxLongitude)
                         {
-                            top = poi.position.longitude;
+                            maxLongitude = poi.position.longitude;
                         }
-                        if (poi.position.longitude < bottom)
+                        if (poi.position.longitude < minLongitude)
                         {
-                            bottom = poi.position.longitude;
+                            minLongitude = poi.position.longitude;
                         }
 
                         Point position = new Point(poi.position.latitude, poi.position.longitude);
@@ -270,10 +270,10 @@ namespace DalriVik.ViewModels
 
                     // The ±0.02 degree margin widens the box on each side. With no selected sight
                     // the values stay at -180/180, so the map is left where it is.
-                    Point centerPosition = new Point(left+0.02, top+0.02);
-                    Point positionSpan = new Point(right - 0.02, bottom - 0.02);
+                    Point northEast = new Point(maxLatitude+0.02, maxLongitude+0.02);
+                    Point southWest = new Point(minLatitude - 0.02, minLongitude - 0.02);
                     // The south-west corner comes first: the smallest latitude and longitude.
-                    Bounds boundsRect = new Bounds(positionSpan, centerPosition);
+                    Bounds boundsRect = new Bounds(southWest, northEast);
 
                     if (map.Pins.Count > 0)
                         map.MoveToRegion(

@@ -222,7 +222,7 @@ namespace DalriVik.ViewModels
                 {
                     Source = "ellisse.png"
                 };
-                Label rectange = new Label()
+                Label numberLabel = new Label()
                 {
                     FontSize = 10,
                     HorizontalTextAlignment = TextAlignment.Center,
@@ -234,10 +234,10 @@ namespace DalriVik.ViewModels
                 // which fit inside the 26-by-26 container.
                 AbsoluteLayout.SetLayoutBounds(mapImage, new Rectangle(0, 0, 25, 25));
                 AbsoluteLayout.SetLayoutFlags(mapImage, AbsoluteLayoutFlags.None);
-                AbsoluteLayout.SetLayoutBounds(rectange, new Rectangle(0.5, 0.5, 25, 25));
-                AbsoluteLayout.SetLayoutFlags(rectange, AbsoluteLayoutFlags.None);
+                AbsoluteLayout.SetLayoutBounds(numberLabel, new Rectangle(0.5, 0.5, 25, 25));
+                AbsoluteLayout.SetLayoutFlags(numberLabel, AbsoluteLayoutFlags.None);
                 absoluteLayout.Children.Add(mapImage);
-                absoluteLayout.Children.Add(rectange);
+                absoluteLayout.Children.Add(numberLabel);
 
                 stackLayout.Children.Add(absoluteLayout);
 

@@ -66,7 +66,7 @@ namespace DalriVik.Views
                     }
                 }
             };
-            var filledLabel = new BoxView()
+            var filledBox = new BoxView()
             {
                 BackgroundColor = Color.Red
             };
@@ -93,7 +93,7 @@ namespace DalriVik.Views
                 }
             };
 
-            compassGrid.Children.Add(filledLabel, 0, 0);
+            compassGrid.Children.Add(filledBox, 0, 0);
             compassGrid.Children.Add(myIconFrame, 2, 0);
 
             absoluteLayout = new AbsoluteLayout()

@@ -14,7 +14,7 @@ namespace DalriVik.Views
 	public class EventListPage : BasePage
 	{
 		AbsoluteLayout mainAbsoluteLayout;
-		ListView poiListView;
+		ListView eventListView;
 		SearchBar searchEntry;
 		PoiEventViewModel viewModel;
 		PoiEventViewModel poiEventViewModel;
@@ -25,18 +25,18 @@ namespace DalriVik.Views
 		public EventListPage(PoiEventViewModel poiEventViewModel = null)
 		{
 			Title = AppResources.EVENTS;
-			poiListView = new ListView
+			eventListView = new ListView
 			{
 				SeparatorVisibility = SeparatorVisibility.None,
 				BackgroundColor = Color.Transparent,
 				RowHeight = (int)(App.ScreenHeight * .12) + 15
 			};
-			// Must run after poiListView is created, since the header is attached to it.
+			// Must run after eventListView is created, since the header is attached to it.
 			setHeader();
 			mainAbsoluteLayout = new AbsoluteLayout();
 			mainAbsoluteLayout.BackgroundColor = (Color)Application.Current.Resources["LightGrayBackground"];
-			AbsoluteLayout.SetLayoutBounds(poiListView, new Rectangle(0, 0, 1, 1));
-			AbsoluteLayout.SetLayoutFlags(poiListView, AbsoluteLayoutFlags.All);
+			AbsoluteLayout.SetLayoutBounds(eventListView, new Rectangle(0, 0, 1, 1));
+			AbsoluteLayout.SetLayoutFlags(eventListView, AbsoluteLayoutFlags.All);
 			var emptyMessageView = new EmptyMessageView("no_event.png", AppResources.NO_EVENT);
 			emptyMessageView.SetBinding(EmptyMessageView.IsVisibleProperty, "EmptyVisibility");
 			AbsoluteLayout.SetLayoutBounds(emptyMessageView, new Rectangle(0, 0, 1, 1));
@@ -44,9 +44,9 @@ namespace DalriVik.Views
 			// The message is added before the list so the transparent list draws over it; both
 			// fill the whole layout.
 			mainAbsoluteLayout.Children.Add(emptyMessageView);
-			mainAbsoluteLayout.Children.Add(poiListView);
-			poiListView.SetBinding(ItemsView<Cell>.ItemsSourceProperty, "Events");
-			poiListView.ItemTemplate = new ItemListDataTemplate("event",this).template;
+			mainAbsoluteLayout.Children.Add(eventListView);
+			eventListView.SetBinding(ItemsView<Cell>.ItemsSourceProperty, "Events");
+			eventListView.ItemTemplate = new ItemListDataTemplate("event",this).template;
 			// mainLayout is set before setPageContent so the base page places this layout.
 			mainLayout = mainAbsoluteLayout;
 			setPageContent();
@@ -110,7 +110,7 @@ namespace DalriVik.Views
 			layoutHeader.Children.Add(absolute, 0, 0);
 			layoutHeader.Children.Add(imgFilter, 1, 0);
 
-			poiListView.Header = layoutHeader;
+			eventListView.Header = layoutHeader;
 		}
 
 		async void ImgFilter_Clicked(object sender, EventArgs e)

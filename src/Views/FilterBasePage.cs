@@ -368,17 +368,17 @@ namespace DalriVik.Views
         private void loadCategories(PoiEventViewModel poiEventViewModel)
         {
             TypeViewModel viewModel = new TypeViewModel(this);
-            HVScrollGridView pDataTemplate = new HVScrollGridView
+            HVScrollGridView typeScrollView = new HVScrollGridView
             {
                 ListOrientation = StackOrientation.Horizontal,
                 VerticalOptions = LayoutOptions.Start,
                 Spacing = 5,
                 ItemTemplate = new TypeHorizontalDataTemplate(poiEventViewModel).template
             };
-            pDataTemplate.SetBinding(HVScrollGridView.ItemsSourceProperty, "Items");
-            pDataTemplate.BindingContext = viewModel;
+            typeScrollView.SetBinding(HVScrollGridView.ItemsSourceProperty, "Items");
+            typeScrollView.BindingContext = viewModel;
 
-            categoryStackLayout.Children.Add(pDataTemplate);
+            categoryStackLayout.Children.Add(typeScrollView);
             // This is added during construction, so the category strip appears between the
             // city/distance block and the buttons.
             mainStackLayout.Children.Add(categoryStackLayout);

@@ -169,31 +169,31 @@ namespace DalriVik.Views
         /// the parent event's are used only when the occurrence has none. The pin colour always
         /// comes from the parent event's type.
         /// </summary>
-        public InfoPage(EventOccurrence @event)
+        public InfoPage(EventOccurrence occurrence)
         {
-            Title = @event.content.title;
+            Title = occurrence.content.title;
             setPage();
-            title.Text = @event.content.title;
-            if (@event.position != null)
+            title.Text = occurrence.content.title;
+            if (occurrence.position != null)
             {
-                address.Text = @event.position.address;
-                var position = new Position(@event.position.latitude, @event.position.longitude);
-                location = new Location(@event.position.latitude, @event.position.longitude);
+                address.Text = occurrence.position.address;
+                var position = new Position(occurrence.position.latitude, occurrence.position.longitude);
+                location = new Location(occurrence.position.latitude, occurrence.position.longitude);
                 map.MoveToRegion(MapSpan.FromCenterAndRadius(position, Distance.FromMiles(1)));
                 Pin pin = new Pin
                 {
                     Position = position,
-                    Label = @event.name,
+                    Label = occurrence.name,
                 };
 
-                if (@event.@event.type != null)
+                if (occurrence.@event.type != null)
                 {
                     pin.Icon = BitmapDescriptorFactory.FromView(new ContentView
                     {
                         WidthRequest = 55,
                         HeightRequest = 55,
                         BackgroundColor = Color.Transparent,
-                        Content = LayoutHelper.labelIcon("\uF3C5", 55, @event.@event.type.color, "FontAwesomeSolid")
+                        Content = LayoutHelper.labelIcon("\uF3C5", 55, occurrence.@event.type.color, "FontAwesomeSolid")
                     }); ;
                 }
                 else
@@ -209,26 +209,26 @@ namespace DalriVik.Views
 
                 map.Pins.Add(pin);
             }
-            else if (@event.@event.position != null)
+            else if (occurrence.@event.position != null)
             {
-                address.Text = @event.@event.position.address;
-                var position = new Position(@event.@event.position.latitude, @event.@event.position.longitude);
-                location = new Location(@event.@event.position.latitude, @event.@event.position.longitude);
+                address.Text = occurrence.@event.position.address;
+                var position = new Position(occurrence.@event.position.latitude, occurrence.@event.position.longitude);
+                location = new Location(occurrence.@event.position.latitude, occurrence.@event.position.longitude);
                 map.MoveToRegion(MapSpan.FromCenterAndRadius(position, Distance.FromMiles(1)));
                 Pin pin = new Pin
                 {
                     Position = position,
-                    Label = @event.name,
+                    Label = occurrence.name,
                 };
 
-                if (@event.@event.type != null)
+                if (occurrence.@event.type != null)
                 {
                     pin.Icon = BitmapDescriptorFactory.FromView(new ContentView
                     {
                         WidthRequest = 55,
                         HeightRequest = 55,
                         BackgroundColor = Color.Transparent,
-                        Content = LayoutHelper.labelIcon("\uF3C5", 55, @event.@event.type.color, "FontAwesomeSolid")
+                        Content = LayoutHelper.labelIcon("\uF3C5", 55, occurrence.@event.type.color, "FontAwesomeSolid")
                     }); ;
                 }
                 else
@@ -249,29 +249,29 @@ namespace DalriVik.Views
                 address.Text = "N.D.";
             }
 
-            if (@event.contacts.Count > 0)
+            if (occurrence.contacts.Count > 0)
             {
                 phone.Text = AppResources.PHONE + ": ";
-                phone.Text += @event.contacts[0].phone != null ? @event.contacts[0].phone : "N.D.";
+                phone.Text += occurrence.contacts[0].phone != null ? occurrence.contacts[0].phone : "N.D.";
                 email.Text = "Email: ";
-                email.Text += @event.contacts[0].email != null ? @event.contacts[0].email : "N.D.";
+                email.Text += occurrence.contacts[0].email != null ? occurrence.contacts[0].email : "N.D.";
                 website.Text = AppResources.WEB_SITE + ": ";
-                website.Text += @event.contacts[0].web_site != null ? @event.contacts[0].web_site : "N.D.";
+                website.Text += occurrence.contacts[0].web_site != null ? occurrence.contacts[0].web_site : "N.D.";
                 social.TextType = TextType.Html;
                 social.Text = "Social : ";
-                social.Text += @event.contacts[0].social != null ? @event.contacts[0].social : "N.D.";
+                social.Text += occurrence.contacts[0].social != null ? occurrence.contacts[0].social : "N.D.";
             }
-            else if(@event.@event.contacts.Count > 0)
+            else if(occurrence.@event.contacts.Count > 0)
             {
                 phone.Text = AppResources.PHONE + ": ";
-                phone.Text += @event.@event.contacts[0].phone != null ? @event.@event.contacts[0].phone : "N.D.";
+                phone.Text += occurrence.@event.contacts[0].phone != null ? occurrence.@event.contacts[0].phone : "N.D.";
                 email.Text = "Email: ";
-                email.Text += @event.@event.contacts[0].email != null ? @event.@event.contacts[0].email : "N.D.";
+                email.Text += occurrence.@event.contacts[0].email != null ? occurrence.@event.contacts[0].email : "N.D.";
                 website.Text = AppResources.WEB_SITE + ": ";
-                website.Text += @event.@event.contacts[0].web_site != null ? @event.@event.contacts[0].web_site : "N.D.";
+                website.Text += occurrence.@event.contacts[0].web_site != null ? occurrence.@event.contacts[0].web_site : "N.D.";
                 social.TextType = TextType.Html;
                 social.Text = "Social : ";
-                social.Text += @event.@event.contacts[0].social != null ? @event.@event.contacts[0].social : "N.D.";
+                social.Text += occurrence.@event.contacts[0].social != null ? occurrence.@event.contacts[0].social : "N.D.";
             }
             else
             {
@@ -285,17 +285,17 @@ namespace DalriVik.Views
 
             // When timeEnd is null the suffix is empty, so only date_time is shown. Otherwise the
             // result reads as "date_time - timeEnd".
-            var timeEnd = @event.timeEnd != null ? " - "+@event.timeEnd : "";
+            var timeEnd = occurrence.timeEnd != null ? " - "+occurrence.timeEnd : "";
             bodyStackLayout.Children.Add(new Label
             {
-                Text = @event.date_time + timeEnd
+                Text = occurrence.date_time + timeEnd
             });
 
-            if (@event.extras.Count > 0)
+            if (occurrence.extras.Count > 0)
             {
                 noticeLabel.Text = AppResources.NOTICE;
                 bodyStackLayout.Children.Add(noticeLabel);
-                foreach (var extra in @event.extras)
+                foreach (var extra in occurrence.extras)
                 {
                     if (extra.type.type.Equals("Avvisi"))
                     {
@@ -476,7 +476,7 @@ namespace DalriVik.Views
         {
             if (await DisplayAlert(AppResources.NAVIGATION, AppResources.START_NAVIGATION, AppResources.YES_OPTION, AppResources.NO_OPTION))
             {
-                await DalriVik.Helper.Helper.NavigateToBuilding25(location, Title);
+                await DalriVik.Helper.Helper.NavigateToLocation(location, Title);
             }
         }
 

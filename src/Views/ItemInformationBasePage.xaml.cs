@@ -192,38 +192,38 @@ namespace DalriVik.Views
             mainContentHeader.Children.Add(grdCardInfo, 0, 1);
             
 
-            StackLayout stackGallery = new StackLayout {
+            StackLayout stackShare = new StackLayout {
                 BackgroundColor= (Color)Application.Current.Resources["BackgroundPage"],
                 Padding = new Thickness(0, 10, 0, 10),
                 Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
 
-            StackLayout stackThumb = new StackLayout { 
+            StackLayout stackInfo = new StackLayout { 
                 BackgroundColor = (Color)Application.Current.Resources["BackgroundPage"],
                 Padding = new Thickness(0, 10, 0, 10), Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
-            var TouchGalleryShare = new TapGestureRecognizer();
+            var touchShare = new TapGestureRecognizer();
             // The handlers read the viewModel field when tapped; it is assigned in the constructor
             // after this method returns, so it is set by the time any tap can occur.
-            TouchGalleryShare.Tapped += (s, e) => {
+            touchShare.Tapped += (s, e) => {
                 viewModel.openShare();
             };
-            stackGallery.GestureRecognizers.Add(TouchGalleryShare);
+            stackShare.GestureRecognizers.Add(touchShare);
 
 
-            var TouchThumbDetail = new TapGestureRecognizer();
-            TouchThumbDetail.Tapped += (s, e) => {
+            var touchInfo = new TapGestureRecognizer();
+            touchInfo.Tapped += (s, e) => {
                 viewModel.openDetail();
             };
-            stackThumb.GestureRecognizers.Add(TouchThumbDetail);
+            stackInfo.GestureRecognizers.Add(touchInfo);
 
 
-            StackLayout stackPoi = new StackLayout { 
+            StackLayout stackNavigation = new StackLayout { 
                 BackgroundColor = (Color)Application.Current.Resources["BackgroundPage"],
                 Padding = new Thickness(0, 10, 0, 10), Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
-            var TouchPoi = new TapGestureRecognizer();
-            TouchPoi.Tapped += (s, e) => {
+            var touchNavigation = new TapGestureRecognizer();
+            touchNavigation.Tapped += (s, e) => {
                 startNavigation(s, e);
             };
-            stackPoi.GestureRecognizers.Add(TouchPoi);
+            stackNavigation.GestureRecognizers.Add(touchNavigation);
             // Icon glyphs come from the FontAwesomeSolid resource font; sizes scale with screen
             // height (4% for icons, 2% for captions).
             Label share = new Label {
@@ -261,7 +261,7 @@ namespace DalriVik.Views
                 VerticalTextAlignment = TextAlignment.Center
             };
 
-            Label poi = new Label
+            Label navigation = new Label
             {
                 Text = "\uF124",
                 FontFamily = Helper.Helper.FindResource("FontAwesomeSolid"),
@@ -270,7 +270,7 @@ namespace DalriVik.Views
                 VerticalTextAlignment = TextAlignment.Center,
                 VerticalOptions = LayoutOptions.Center
             };
-            Label poiLabel = new Label
+            Label navigationLabel = new Label
             {
                 Text = AppResources.NAVIGATION,
                 FontFamily= "RobotoLigth",
@@ -278,26 +278,26 @@ namespace DalriVik.Views
                 HorizontalTextAlignment = TextAlignment.Center,
                 VerticalTextAlignment = TextAlignment.Center
             };
-            stackGallery.Children.Add(share);
-            stackGallery.Children.Add(shareLabel);
+            stackShare.Children.Add(share);
+            stackShare.Children.Add(shareLabel);
 
-            stackThumb.Children.Add(info);
-            stackThumb.Children.Add(infoLabel);
+            stackInfo.Children.Add(info);
+            stackInfo.Children.Add(infoLabel);
 
-            stackPoi.Children.Add(poi);
-            stackPoi.Children.Add(poiLabel);
+            stackNavigation.Children.Add(navigation);
+            stackNavigation.Children.Add(navigationLabel);
 
-            grdCardInfo.Children.Add(stackGallery, 0, 0);
-            grdCardInfo.Children.Add(stackThumb, 1, 0);
-            grdCardInfo.Children.Add(stackPoi, 2, 0);
+            grdCardInfo.Children.Add(stackShare, 0, 0);
+            grdCardInfo.Children.Add(stackInfo, 1, 0);
+            grdCardInfo.Children.Add(stackNavigation, 2, 0);
 
-            Label shareTitle = new Label { FontSize = 22, TextColor = (Color)Application.Current.Resources["LightGray"], FontFamily = "RobotoMedium" };
-            shareTitle.SetBinding(Label.TextProperty, "Title");
+            Label titleLabel = new Label { FontSize = 22, TextColor = (Color)Application.Current.Resources["LightGray"], FontFamily = "RobotoMedium" };
+            titleLabel.SetBinding(Label.TextProperty, "Title");
 
             // Description is rendered as HTML text.
-            Label shareDescription = new Label
+            Label descriptionLabel = new Label
             { FontSize = 16, TextType = TextType.Html, FontFamily="RobotoLight", LineHeight=1.3};
-            shareDescription.SetBinding(Label.TextProperty, "Description");
+            descriptionLabel.SetBinding(Label.TextProperty, "Description");
 
             BoxView fadeoutLeft = new BoxView {
                 HorizontalOptions = LayoutOptions.Fill,
@@ -330,10 +330,10 @@ namespace DalriVik.Views
 
             StackLayout descriptionBackStack = new StackLayout { BackgroundColor = Color.White, Padding = new Thickness(20,10), VerticalOptions = LayoutOptions.FillAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand };
            
-            Grid shareTitleGrid = new Grid { ColumnDefinitions = { new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) } } };
-            shareTitleGrid.Children.Add(shareTitle, 0, 0);
-            descriptionBackStack.Children.Add(shareTitleGrid);
-            descriptionBackStack.Children.Add(shareDescription);
+            Grid titleGrid = new Grid { ColumnDefinitions = { new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) } } };
+            titleGrid.Children.Add(titleLabel, 0, 0);
+            descriptionBackStack.Children.Add(titleGrid);
+            descriptionBackStack.Children.Add(descriptionLabel);
 
             labelStack.Children.Add(descriptionBackStack);
             mainScrollView.Content = stackScrollGrandFather;
@@ -410,7 +410,7 @@ namespace DalriVik.Views
             {
                 // Reads viewModel.poi.position when tapped, so the site data must already be
                 // loaded into the view model by then.
-                await Helper.Helper.NavigateToBuilding25(new Location(viewModel.poi.position.latitude, viewModel.poi.position.longitude), Title);
+                await Helper.Helper.NavigateToLocation(new Location(viewModel.poi.position.latitude, viewModel.poi.position.longitude), Title);
             }
 
         }

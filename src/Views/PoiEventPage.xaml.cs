@@ -170,8 +170,7 @@ namespace DalriVik.Views
                 BackgroundColor = Color.Transparent
             };
 
-            // Despite its name, this handler opens the filter panel and hides the filter button.
-            filterImageButton.Clicked += BtnCloseFilterMap_Clicked;
+            filterImageButton.Clicked += BtnOpenFilterMap_Clicked;
 
             var lblExploreEvent = new Label
             {
@@ -255,7 +254,7 @@ namespace DalriVik.Views
             mainLayout.BackgroundColor = (Color)Application.Current.Resources["Primary"];
         }
 
-        private void BtnCloseFilterMap_Clicked(object sender, EventArgs e)
+        private void BtnOpenFilterMap_Clicked(object sender, EventArgs e)
         {
             filterMapGrid.IsVisible = true;
             buttonFilterLayout.IsVisible = false;

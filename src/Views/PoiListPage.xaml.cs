@@ -135,8 +135,8 @@ namespace DalriVik.Views
         /// </summary>
         private void SearchEntry_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var img = (SearchBar)sender;
-            viewModel.getSearchResults(img.Text);
+            var searchBar = (SearchBar)sender;
+            viewModel.getSearchResults(searchBar.Text);
         }
 
         private void ImgSearch_Clicked(object sender, EventArgs e)
