@@ -113,7 +113,7 @@ namespace DalriVik.Helper
         /// Wraps a title and HTML body text in a styled page; title, text and colour strings are
         /// concatenated into the markup as given, so they must already be valid HTML and CSS.
         /// </summary>
-        public static WebView getTextInwebView(string title, string textDesscription, string background_color, string textColor, int fontSize = 20)
+        public static WebView getTextInwebView(string title, string textDescription, string background_color, string textColor, int fontSize = 20)
         {
 
             WebView webView = new WebView();
@@ -123,7 +123,7 @@ namespace DalriVik.Helper
             var htmlSource = new HtmlWebViewSource();
             // The Roboto font file is loaded relative to the web view's base location, so it has
             // to be available there.
-            var html = "<html><style type=\"text/css\">@font-face {font-family: Roboto;src: url('Roboto-Regular.ttf')}body {font-family: Roboto;font-size:" + fontSize + "pt;color:" + textColor + ";}</style><body  style=\"text-align: justify; background-color :" + background_color + ";\"><h3>" + title +"</h3>" + textDesscription + "</body></html>";
+            var html = "<html><style type=\"text/css\">@font-face {font-family: Roboto;src: url('Roboto-Regular.ttf')}body {font-family: Roboto;font-size:" + fontSize + "pt;color:" + textColor + ";}</style><body  style=\"text-align: justify; background-color :" + background_color + ";\"><h3>" + title +"</h3>" + textDescription + "</body></html>";
             htmlSource.Html = html;
             webView.Source = htmlSource;
             webView.IsEnabled = true;
@@ -138,9 +138,9 @@ namespace DalriVik.Helper
         /// <summary>
         /// Returns the given percent of a value, for example 10 percent of 500 is 50.
         /// </summary>
-        public static double percentage(double originaleValue, int percentageValue)
+        public static double percentage(double originalValue, int percentageValue)
         {
-            return originaleValue * percentageValue / 100;
+            return originalValue * percentageValue / 100;
         }
 
         /// <summary>
@@ -154,7 +154,7 @@ namespace DalriVik.Helper
             AbsoluteLayout.SetLayoutBounds(obj, new Rectangle(x, y, width, height));
         }
 
-        public static StackLayout creteCellStackLayout(LayoutOptions horizontalLayoutOptions, LayoutOptions verticalLayoutOptions)
+        public static StackLayout createCellStackLayout(LayoutOptions horizontalLayoutOptions, LayoutOptions verticalLayoutOptions)
         {
             var stackLayout = new StackLayout
             {
@@ -175,7 +175,7 @@ namespace DalriVik.Helper
         {
             string imageOrganizationResource = "icon.path";
             string strCategory = "type.color";
-            string desrcriptions = "organization";
+            string descriptions = "organization";
 
             // The comparison result is discarded, so every type yields the same cell.
             type.Equals("event");
@@ -218,7 +218,7 @@ namespace DalriVik.Helper
                 };
 
                 name.SetBinding(Label.TextProperty, "name");
-                midData.SetBinding(Label.TextProperty, desrcriptions);
+                midData.SetBinding(Label.TextProperty, descriptions);
                 address.SetBinding(Label.TextProperty, "position.address");
 
                 var imageOrganization = new Image

@@ -30,13 +30,13 @@ namespace DalriVik.Models
         /// <summary>
         /// New types start out selected, so every type is shown until the user filters.
         /// </summary>
-        private Boolean _isSelcted = true;
+        private Boolean _isSelected = true;
         public Boolean IsSelected
         {
-            get => _isSelcted;
+            get => _isSelected;
             set
             {
-                _isSelcted = value;
+                _isSelected = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsSelected)));
             }
         }

@@ -19,7 +19,7 @@ namespace DalriVik.Models
         /// <summary>
         /// Types start out selected.
         /// </summary>
-        bool _isSelcted = true;
+        bool _isSelected = true;
         public Color BackgroundColor
         {
             get { 
@@ -35,11 +35,11 @@ namespace DalriVik.Models
         {
             get
             {
-                return _isSelcted;
+                return _isSelected;
             }
             set
             {
-                _isSelcted =  value;
+                _isSelected =  value;
                 if (PropertyChanged != null) { PropertyChanged(this, new PropertyChangedEventArgs("IsSelected")); }
             }
         }

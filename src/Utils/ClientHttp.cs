@@ -49,7 +49,7 @@ namespace DalriVik.Utils
         }
 
 
-        public async Task<T> getSilgleResult(string url)
+        public async Task<T> getSingleResult(string url)
         {
             try
             {

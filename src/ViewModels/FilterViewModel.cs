@@ -24,8 +24,8 @@ namespace DalriVik.ViewModels
                 dateFrom = App.AppDateStart;
                 // The start date cannot be earlier than now, and the end date cannot be earlier
                 // than the chosen start.
-                minimunDateFrom = DateTime.Now;
-                minimunDateTo = dateFrom;
+                minimumDateFrom = DateTime.Now;
+                minimumDateTo = dateFrom;
                 dateTo = App.AppDateEnd;
                 SelectedOrganization = App.eventSelectedOrganization;
             }
@@ -77,31 +77,31 @@ namespace DalriVik.ViewModels
             }
         }
 
-        private DateTime _minimunDateFrom;
-        public DateTime minimunDateFrom
+        private DateTime _minimumDateFrom;
+        public DateTime minimumDateFrom
         {
             get
             {
-                return _minimunDateFrom;
+                return _minimumDateFrom;
             }
             set
             {
-                _minimunDateFrom = value;
-                OnPropertyChanged("minimunDateFrom");
+                _minimumDateFrom = value;
+                OnPropertyChanged("minimumDateFrom");
             }
         }
 
-        private DateTime _minimunDateTo;
-        public DateTime minimunDateTo
+        private DateTime _minimumDateTo;
+        public DateTime minimumDateTo
         {
             get
             {
-                return _minimunDateTo;
+                return _minimumDateTo;
             }
             set
             {
-                _minimunDateTo = value;
-                OnPropertyChanged("minimunDateTo");
+                _minimumDateTo = value;
+                OnPropertyChanged("minimumDateTo");
             }
         }
 
@@ -117,7 +117,7 @@ namespace DalriVik.ViewModels
             {
                 dateTo = selectedDate;
             }
-            minimunDateTo = selectedDate;
+            minimumDateTo = selectedDate;
         }
     }
 }

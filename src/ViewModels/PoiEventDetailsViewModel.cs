@@ -257,7 +257,7 @@ namespace DalriVik.ViewModels
 
             try
             {
-                occurrence = await new ClientHttp<EventOccurrence>().getSilgleResult("/api/v1/event/occurrence/" + id);
+                occurrence = await new ClientHttp<EventOccurrence>().getSingleResult("/api/v1/event/occurrence/" + id);
 
                 if (occurrence == null)
                 {
@@ -322,7 +322,7 @@ namespace DalriVik.ViewModels
             try
             {
                 page.boxLoading.IsVisible = true;
-                poi = await new ClientHttp<Attraction>().getSilgleResult("/api/v1/attraction/" + id);
+                poi = await new ClientHttp<Attraction>().getSingleResult("/api/v1/attraction/" + id);
 
                 if (poi == null)
                 {
@@ -382,7 +382,7 @@ namespace DalriVik.ViewModels
             try
             {
                 page.boxLoading.IsVisible = true;
-                @event = await new ClientHttp<Event>().getSilgleResult("/api/v1/event/" + id);
+                @event = await new ClientHttp<Event>().getSingleResult("/api/v1/event/" + id);
 
                 if (@event == null)
                 {

@@ -365,7 +365,7 @@ namespace DalriVik.ViewModels
             try
             {
                 page.boxLoading.IsVisible = true;
-                structure = await new ClientHttp<Structure>().getSilgleResult("/api/v1/structure/" + id);
+                structure = await new ClientHttp<Structure>().getSingleResult("/api/v1/structure/" + id);
                 if (structure == null)
                 {
                     throw new Exception("Struttura non valida");

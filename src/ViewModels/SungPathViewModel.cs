@@ -120,7 +120,7 @@ namespace DalriVik.ViewModels
             try
             {
                 page.boxLoading.IsVisible = true;
-                SungPath = await new ClientHttp<Attraction>().getSilgleResult("/api/v1/attraction/sungpath/" + id);
+                SungPath = await new ClientHttp<Attraction>().getSingleResult("/api/v1/attraction/sungpath/" + id);
                 Structures = new ObservableCollection<Structure>(SungPath.structures);
                 if (SungPath.structures.Count > 0)
                     loadPinInMap(SungPath.structures);

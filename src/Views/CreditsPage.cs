@@ -21,7 +21,7 @@ namespace DalriVik.Views
             AbsoluteLayout.SetLayoutBounds(credits, new Rectangle(0, 0, 1, .8));
             AbsoluteLayout.SetLayoutFlags(credits, AbsoluteLayoutFlags.All);
 
-            var label1 = new Label()
+            var createdByLabel = new Label()
             {
                 Text = "App created by : ",
                 TextColor = Color.White,
@@ -30,7 +30,7 @@ namespace DalriVik.Views
                 HorizontalTextAlignment = TextAlignment.Center,
             };
 
-            var label2 = new Label()
+            var makerLabel = new Label()
             {
                 Text = "nordaVo s.r.l.",
                 TextColor = Color.White,
@@ -39,7 +39,7 @@ namespace DalriVik.Views
                 HorizontalTextAlignment = TextAlignment.Center,
             };
 
-            var label3 = new Label()
+            var versionLabel = new Label()
             {
                 Text = "Version 1.0",
                 FontFamily = "RobotoLight",
@@ -51,22 +51,22 @@ namespace DalriVik.Views
             // Only X, Y and width are proportional, so each label is a fixed 25 units tall; with Y
             // at .89, .93 and .97 the labels stack near the bottom without overlapping on typical
             // screen heights.
-            AbsoluteLayout.SetLayoutBounds(label1, new Rectangle(.5, .89, 1, 25));
-            AbsoluteLayout.SetLayoutFlags(label1, AbsoluteLayoutFlags.WidthProportional | AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional);
+            AbsoluteLayout.SetLayoutBounds(createdByLabel, new Rectangle(.5, .89, 1, 25));
+            AbsoluteLayout.SetLayoutFlags(createdByLabel, AbsoluteLayoutFlags.WidthProportional | AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional);
 
-            AbsoluteLayout.SetLayoutBounds(label2, new Rectangle(.5, .93, 1, 25));
-            AbsoluteLayout.SetLayoutFlags(label2, AbsoluteLayoutFlags.WidthProportional | AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional);
+            AbsoluteLayout.SetLayoutBounds(makerLabel, new Rectangle(.5, .93, 1, 25));
+            AbsoluteLayout.SetLayoutFlags(makerLabel, AbsoluteLayoutFlags.WidthProportional | AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional);
 
-            AbsoluteLayout.SetLayoutBounds(label3, new Rectangle(.5, .97, 1, 25));
-            AbsoluteLayout.SetLayoutFlags(label3, AbsoluteLayoutFlags.WidthProportional | AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional);
+            AbsoluteLayout.SetLayoutBounds(versionLabel, new Rectangle(.5, .97, 1, 25));
+            AbsoluteLayout.SetLayoutFlags(versionLabel, AbsoluteLayoutFlags.WidthProportional | AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional);
 
             
             // Children added later draw on top, so the labels stay visible over the image if the
             // two areas overlap.
             absoluteLayout.Children.Add(credits);
-            absoluteLayout.Children.Add(label1);
-            absoluteLayout.Children.Add(label2);
-            absoluteLayout.Children.Add(label3);
+            absoluteLayout.Children.Add(createdByLabel);
+            absoluteLayout.Children.Add(makerLabel);
+            absoluteLayout.Children.Add(versionLabel);
 
             // mainLayout has to be assigned before setPageContent, which adds it to the page's
             // absolute layout.

@@ -123,14 +123,14 @@ namespace DalriVik.Views
                 // BindingContext at the end of the constructor. The minimum-date properties keep
                 // each picker from going back before its bound limit.
                 dateFrom.SetBinding(DatePicker.DateProperty, "dateFrom");
-                dateFrom.SetBinding(DatePicker.MinimumDateProperty, "minimunDateFrom");
+                dateFrom.SetBinding(DatePicker.MinimumDateProperty, "minimumDateFrom");
                 dateFrom.SetAppThemeColor(BackgroundColorProperty, Color.White, Color.White);
                 dateFrom.SetAppThemeColor(Picker.TextColorProperty, Color.Black, Color.Black);
 
 
                 dateTo = new DatePicker { HorizontalOptions = LayoutOptions.EndAndExpand };
                 dateTo.SetBinding(DatePicker.DateProperty, "dateTo");
-                dateTo.SetBinding(DatePicker.MinimumDateProperty, "minimunDateTo");
+                dateTo.SetBinding(DatePicker.MinimumDateProperty, "minimumDateTo");
                 dateTo.SetAppThemeColor(BackgroundColorProperty, Color.White, Color.White);
                 dateTo.SetAppThemeColor(Picker.TextColorProperty, Color.Black, Color.Black);
 

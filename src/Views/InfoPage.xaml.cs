@@ -13,7 +13,7 @@ namespace DalriVik.Views
     public class InfoPage : BasePage
     {
         private ScrollView mainScrollView;
-        private AbsoluteLayout mainAbSoluteLayout;
+        private AbsoluteLayout mainAbsoluteLayout;
         private AbsoluteLayout headerGridAbsoluteLayout;
         private Grid mainGrid;
         private Label title;
@@ -49,7 +49,7 @@ namespace DalriVik.Views
         {
             Title = @event.content.title;
             // setPage must run before any label is touched: the labels are created only inside it,
-            // through setContent and inizializeParameters, so they are null until then.
+            // through setContent and initializeParameters, so they are null until then.
             setPage();
             title.Text = @event.content.title;
             // Without a position no pin is added and location stays null, so the map shows no pin
@@ -386,7 +386,7 @@ namespace DalriVik.Views
                     if (extra.type.type.Equals("Orari di apertura"))
                     {
                         // Adds the heading only once, on the first matching extra. The label is
-                        // new from inizializeParameters, so Text is null until it is set here.
+                        // new from initializeParameters, so Text is null until it is set here.
                         if(openingTimeLabel.Text == null && !bodyStackLayout.Children.Contains(openingTimeLabel))
                         {
                             openingTimeLabel.Text = AppResources.OPENING_TIME;
@@ -417,8 +417,8 @@ namespace DalriVik.Views
         void setPage()
         {
             mainScrollView = new ScrollView();
-            mainAbSoluteLayout = new AbsoluteLayout();
-            mainAbSoluteLayout.Children.Add(mainScrollView);
+            mainAbsoluteLayout = new AbsoluteLayout();
+            mainAbsoluteLayout.Children.Add(mainScrollView);
             {
                 bodyStackLayout = new StackLayout
                 {
@@ -463,7 +463,7 @@ namespace DalriVik.Views
             // mainLayout must be assigned before setPageContent runs. The body is filled by
             // setContent first, so the constructors append their sections after the common header
             // block.
-            mainLayout = mainAbSoluteLayout;
+            mainLayout = mainAbsoluteLayout;
             setContent();
             setPageContent();
         }
@@ -486,7 +486,7 @@ namespace DalriVik.Views
         /// </summary>
         private void setContent()
         {
-            inizializeParameters();
+            initializeParameters();
             addressLabel.Text = AppResources.ADDRESS;
             contactLabel.Text = AppResources.CONTACTS;
 
@@ -505,7 +505,7 @@ namespace DalriVik.Views
         /// openingTimeLabel and noticeLabel start with null Text, which the attraction constructor
         /// relies on.
         /// </summary>
-        private void inizializeParameters()
+        private void initializeParameters()
         {
             addressLabel = new Label
             {

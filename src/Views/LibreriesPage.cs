@@ -11,7 +11,7 @@ namespace DalriVik.Views
         {
             Title = AppResources.BOOKSTORE;
 
-            AbsoluteLayout mainAbsoluteGrid = new AbsoluteLayout();
+            AbsoluteLayout mainAbsoluteLayout = new AbsoluteLayout();
 
             // alert for ios to advice that app can track data
             if(!App.isTrackingPermission && DeviceInfo.Platform == DevicePlatform.iOS)
@@ -38,11 +38,11 @@ namespace DalriVik.Views
                 webView.Navigating += WebView_Navigating;
                 webView.Navigated += WebView_Navigated;
 
-                mainAbsoluteGrid.Children.Add(webView);
+                mainAbsoluteLayout.Children.Add(webView);
             }
 
             // Assigned on both branches, so setPageContent always has a layout to show.
-            this.mainLayout = mainAbsoluteGrid;
+            this.mainLayout = mainAbsoluteLayout;
             setPageContent();
         }
 

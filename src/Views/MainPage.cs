@@ -8,12 +8,12 @@ namespace DalriVik.Views
     {
         public MainPage()
         {
-            AbsoluteLayout mainAbsoluteGrid = new AbsoluteLayout();
+            AbsoluteLayout mainAbsoluteLayout = new AbsoluteLayout();
             // The outer layout and the logo frame share the DarkText colour, so the frame edges do
             // not show around the logo.
-            mainAbsoluteGrid.BackgroundColor = (Color)Application.Current.Resources["DarkText"];
+            mainAbsoluteLayout.BackgroundColor = (Color)Application.Current.Resources["DarkText"];
 
-            var background = new Frame()
+            var logoFrame = new Frame()
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
@@ -32,50 +32,50 @@ namespace DalriVik.Views
                 }),
             };
             
-            Grid mainGird = new Grid()
+            Grid mainGrid = new Grid()
             {
                 BackgroundColor = (Color)Application.Current.Resources["BackgroundColor"]
             };
 
-            Grid mainGird1 = new Grid()
+            Grid logoGrid = new Grid()
             {
                 BackgroundColor = (Color)Application.Current.Resources["BackgroundColor"],
             };
 
             // Star heights 0.05 / 0.5 / 0.2 / 0.2 / 0.05 sum to 1, so the logo gets half the
             // height and each button a fifth.
-            mainGird.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(0.05, GridUnitType.Star) });
-            mainGird.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(0.5, GridUnitType.Star) });
-            mainGird.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(0.2, GridUnitType.Star) });
-            mainGird.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(0.2, GridUnitType.Star) });
-            mainGird.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(0.05, GridUnitType.Star) });
+            mainGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(0.05, GridUnitType.Star) });
+            mainGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(0.5, GridUnitType.Star) });
+            mainGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(0.2, GridUnitType.Star) });
+            mainGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(0.2, GridUnitType.Star) });
+            mainGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(0.05, GridUnitType.Star) });
 
             // The 0.15 / 0.70 / 0.15 columns centre the logo with 15% side margins.
-            mainGird1.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(0.15, GridUnitType.Star) });
-            mainGird1.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(0.70, GridUnitType.Star) });
-            mainGird1.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(0.15, GridUnitType.Star) });
+            logoGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(0.15, GridUnitType.Star) });
+            logoGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(0.70, GridUnitType.Star) });
+            logoGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(0.15, GridUnitType.Star) });
 
             // Filling the absolute layout with the grid makes its star rows share the full screen
             // height.
-            AbsoluteLayout.SetLayoutBounds(mainGird, new Rectangle(0, 0, 1, 1));
-            AbsoluteLayout.SetLayoutFlags(mainGird, AbsoluteLayoutFlags.All);
+            AbsoluteLayout.SetLayoutBounds(mainGrid, new Rectangle(0, 0, 1, 1));
+            AbsoluteLayout.SetLayoutFlags(mainGrid, AbsoluteLayoutFlags.All);
 
-            var s = new StackLayout()
+            var logoStack = new StackLayout()
             {
                 Margin = new Thickness(0, 0, 0, 0),
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Children =
                 {
-                    background
+                    logoFrame
                 }
             };
 
-            mainGird1.Children.Add(s, 1, 0);
+            logoGrid.Children.Add(logoStack, 1, 0);
 
-            mainGird.Children.Add(mainGird1, 0, 1);
+            mainGrid.Children.Add(logoGrid, 0, 1);
 
-            mainGird.BackgroundColor = (Color)Application.Current.Resources["BackgroundColor"];
+            mainGrid.BackgroundColor = (Color)Application.Current.Resources["BackgroundColor"];
 
             var grid = new Grid()
             {
@@ -126,14 +126,14 @@ namespace DalriVik.Views
 
             // Each label is added after its button in the same cell, so it draws on top of the
             // button image.
-            mainGird.Children.Add(churchButton, 0, 2);
-            mainGird.Children.Add(labelChurchButton, 0, 2);
-            mainGird.Children.Add(muratButton, 0, 3);
-            mainGird.Children.Add(labelMuratButton, 0, 3);
+            mainGrid.Children.Add(churchButton, 0, 2);
+            mainGrid.Children.Add(labelChurchButton, 0, 2);
+            mainGrid.Children.Add(muratButton, 0, 3);
+            mainGrid.Children.Add(labelMuratButton, 0, 3);
 
-            mainAbsoluteGrid.Children.Add(mainGird);
+            mainAbsoluteLayout.Children.Add(mainGrid);
 
-            this.mainLayout = mainAbsoluteGrid;
+            this.mainLayout = mainAbsoluteLayout;
             // The toolbar is turned off for this page before setPageContent lays it out.
             this.toolbarEnabled = false;
             setPageContent();

@@ -15,7 +15,7 @@ namespace DalriVik.Views
     public class PoiEventPage : BasePage
     {
         private Grid contentGrid, eventGrid, filterMapGrid;
-        private StackLayout filterMapGrinLayout;
+        private StackLayout filterMapLayout;
         private ImageButton btnCloseFilterMap;
         private StackLayout eventHeaderLayout;
         private StackLayout mapLayout;
@@ -53,7 +53,7 @@ namespace DalriVik.Views
             filterMapGrid = new Grid();
             filterMapGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
 
-            filterMapGrinLayout = new StackLayout
+            filterMapLayout = new StackLayout
             {
                 Padding = new Thickness(5)
             };
@@ -75,11 +75,11 @@ namespace DalriVik.Views
                 HorizontalOptions = LayoutOptions.End
             };
             btnCloseFilterMap.Clicked += closeFilterMap;
-            filterMapGrinLayout.Children.Add(btnCloseFilterMap);
+            filterMapLayout.Children.Add(btnCloseFilterMap);
 
-            filterMapGrinLayout.BackgroundColor = Color.White;
+            filterMapLayout.BackgroundColor = Color.White;
 
-            filterMapGrid.Children.Add(filterMapGrinLayout, 0, 0);
+            filterMapGrid.Children.Add(filterMapLayout, 0, 0);
             // The filter panel starts hidden; the filter button shows it and the close button or a
             // map tap hides it again.
             filterMapGrid.IsVisible = false;
@@ -97,13 +97,13 @@ namespace DalriVik.Views
                 HorizontalOptions = LayoutOptions.EndAndExpand,
             };
 
-            var btnFilterEventsGuster = new TapGestureRecognizer();
-            btnFilterEventsGuster.Tapped += (s, e) =>
+            var btnFilterEventsGesture = new TapGestureRecognizer();
+            btnFilterEventsGesture.Tapped += (s, e) =>
             {
                 openFilterEvent();
             };
 
-            btnFilterEvents.GestureRecognizers.Add(btnFilterEventsGuster);
+            btnFilterEvents.GestureRecognizers.Add(btnFilterEventsGesture);
 
 
             var lblEventHeader = new Label
@@ -125,7 +125,7 @@ namespace DalriVik.Views
             eventGrid.Children.Add(eventList, 0, 1);
 
 
-            mapLayout = LayoutHelper.creteCellStackLayout(LayoutOptions.FillAndExpand, LayoutOptions.FillAndExpand);
+            mapLayout = LayoutHelper.createCellStackLayout(LayoutOptions.FillAndExpand, LayoutOptions.FillAndExpand);
 
             eventLayout = new AbsoluteLayout();
 
@@ -199,12 +199,12 @@ namespace DalriVik.Views
 
             eventFrame.Content = buttonEvent;
 
-            var eventFrameGuster = new TapGestureRecognizer();
-            eventFrameGuster.Tapped += (s, e) =>
+            var eventFrameGesture = new TapGestureRecognizer();
+            eventFrameGesture.Tapped += (s, e) =>
             {
                 openEventPage();
             };
-            eventFrame.GestureRecognizers.Add(eventFrameGuster);
+            eventFrame.GestureRecognizers.Add(eventFrameGesture);
 
             var listFrame = new Frame()
             {
@@ -230,12 +230,12 @@ namespace DalriVik.Views
             buttonFilterLayout.Children.Add(filterImageButton);
             buttonListLayout.Children.Add(listFrame);
 
-            var listFrameGuster = new TapGestureRecognizer();
-            listFrameGuster.Tapped += (s, e) =>
+            var listFrameGesture = new TapGestureRecognizer();
+            listFrameGesture.Tapped += (s, e) =>
             {
                 openPoiList();
             };
-            listFrame.GestureRecognizers.Add(listFrameGuster);
+            listFrame.GestureRecognizers.Add(listFrameGesture);
 
 
             AttractionTypeList = new ListView();
@@ -328,7 +328,7 @@ namespace DalriVik.Views
             contentGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(0.6, GridUnitType.Star) });
             eventLayout.BackgroundColor = (Color)Application.Current.Resources["BackgroundColor"];
             contentGrid.Children.Add(eventLayout, 0, 1);
-            // Must run after filterMapGrinLayout holds the close button, so the type list is
+            // Must run after filterMapLayout holds the close button, so the type list is
             // placed below it.
             loadAttractionTypes();
             mapAbsoluteLayout.Children.Add(focusPoiLayout);
@@ -400,7 +400,7 @@ namespace DalriVik.Views
             AttractionTypeList.BackgroundColor = Color.Transparent;
             AttractionTypeList.ItemTapped += OnAttractionTypeSelected;
 
-            filterMapGrinLayout.Children.Add(AttractionTypeList);
+            filterMapLayout.Children.Add(AttractionTypeList);
         }
 
         private void openFilterMap()

@@ -43,7 +43,7 @@ namespace DalriVik.Tests
 
             filter.setDate(new DateTime(2027, 3, 1));
             Assert.Equal(new DateTime(2027, 3, 1), filter.dateTo);
-            Assert.Equal(new DateTime(2027, 3, 1), filter.minimunDateTo);
+            Assert.Equal(new DateTime(2027, 3, 1), filter.minimumDateTo);
 
             filter.dateTo = new DateTime(2027, 5, 1);
             filter.setDate(new DateTime(2027, 4, 1));
