@@ -66,11 +66,10 @@ namespace DalriVik
 
         public static void ChangeLanguage(string langCode)
         {
-            string lang = langCode;
             // Same key the constructor reads, so the choice persists across restarts.
-            Xamarin.Essentials.Preferences.Set("language", lang);
+            Xamarin.Essentials.Preferences.Set("language", langCode);
 
-            AppResources.Culture = new CultureInfo(lang);
+            AppResources.Culture = new CultureInfo(langCode);
         }
 
         protected async override void OnStart()

@@ -82,9 +82,6 @@ namespace DalriVik.Utils
             playButton.SetBinding(Button.TextProperty, new Binding("AudioIcon"));
             playButton.SetBinding(Button.CommandProperty, new Binding("playPauseAudio"));
             playButton.FontSize = App.ScreenWidth * 0.03;
-            // This repeats the binding above; a later SetBinding on the same property replaces the
-            // earlier one.
-            playButton.SetBinding(Button.TextProperty, new Binding("AudioIcon"));
 
             //add to stack
             playbuttonStack.Children.Add(playButton);
@@ -212,10 +209,7 @@ namespace DalriVik.Utils
         /// </summary>
         private void MoveAudio()
         {
-                double secPos = audioSlider.Value;
-
-                
-                    viewModel.ChangeAudioPosition(secPos);
+            viewModel.ChangeAudioPosition(audioSlider.Value);
         }
 
 

@@ -29,16 +29,14 @@ namespace DalriVik.Utils
 
                 client.DefaultRequestHeaders.Add("x-authorization", StaticParameters.xAuthKey);
 
-                var urlRequest = (StaticParameters.BASE_URL + url);
+                var urlRequest = StaticParameters.BASE_URL + url;
                 Console.WriteLine("URL RICHIESTA: " + urlRequest);
 
 
-                var content = await client.GetStringAsync(StaticParameters.BASE_URL + url);
+                var content = await client.GetStringAsync(urlRequest);
 
                 // An empty JSON array gives an empty list, while the JSON literal null gives null.
-                List<T> objects = JsonConvert.DeserializeObject<List<T>>(content);
-
-                return objects;
+                return JsonConvert.DeserializeObject<List<T>>(content);
             }
             catch (Exception e)
             {
@@ -60,15 +58,13 @@ namespace DalriVik.Utils
 
                 client.DefaultRequestHeaders.Add("x-authorization", StaticParameters.xAuthKey);
 
-                var urlRequest = (StaticParameters.BASE_URL + url);
+                var urlRequest = StaticParameters.BASE_URL + url;
                 Console.WriteLine("URL RICHIESTA: " + urlRequest);
 
 
-                var content = await client.GetStringAsync(StaticParameters.BASE_URL + url);
+                var content = await client.GetStringAsync(urlRequest);
 
-                T objects = JsonConvert.DeserializeObject<T>(content);
-
-                return objects;
+                return JsonConvert.DeserializeObject<T>(content);
             }
             catch (Exception e)
             {

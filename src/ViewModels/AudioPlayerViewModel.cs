@@ -175,7 +175,7 @@ namespace DalriVik.ViewModels
             Duration = (int)CrossMediaManager.Current.Duration.TotalSeconds;
 
             // Seconds are zero-padded, as in the position string, so 3 min 5 s shows as "3.05".
-            DurationString = CrossMediaManager.Current.Duration.Minutes + "." + CrossMediaManager.Current.Duration.Seconds.ToString("00"); ;
+            DurationString = CrossMediaManager.Current.Duration.Minutes + "." + CrossMediaManager.Current.Duration.Seconds.ToString("00");
 
         }
 

@@ -110,7 +110,6 @@ namespace DalriVik.ViewModels
                 string urlRequest = "/api/v1/attractions/types?ids=" + join + "&city="+App.selectedOrganization.id;
                 if(!String.IsNullOrEmpty(distance))
                 {
-                     u_position = null;
                     if (Helper.Helper.IsLocationAvailable())
                     {
                             u_position= await Helper.Helper.currentPosition(page);

@@ -503,10 +503,6 @@ namespace DalriVik.ViewModels
                     NextFrameOpacity = 0;
                     PrevFrameOpacity = 0;
 
-                    // The cast throws when the page is not a StructureInformationBasePage, so this
-                    // branch needs that page type.
-                    var info_page = (StructureInformationBasePage)page;
-
                     HeightBottomButton = new GridLength(0, GridUnitType.Absolute);
                 }
                 page.boxLoading.IsVisible = false;

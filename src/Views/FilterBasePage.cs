@@ -64,7 +64,7 @@ namespace DalriVik.Views
             cityList.ItemDisplayBinding = new Binding("name");
             
             cityList.SetBinding(Picker.SelectedItemProperty, "SelectedOrganization");
-            cityList.SelectedIndexChanged += new EventHandler(CityList_SelectedIndexChanged);
+            cityList.SelectedIndexChanged += CityList_SelectedIndexChanged;
             distance = getDistSlider();
             distance.Value = App.eventDistance;
             // The starting text is not rounded; the stored value was snapped to a step when it was
@@ -76,7 +76,7 @@ namespace DalriVik.Views
                 // the apply handlers save and send. Math.Round rounds halves to even: 12.6 gives
                 // 2.52, then 3, then 15 km, but 12.5 gives 2.5, then 2, then 10 km.
                 distance.Value = Math.Round(args.NewValue / STEP_VALUE) * STEP_VALUE;
-                distanceValue.Text = String.Format("{0} Km", Math.Round(args.NewValue / 5.0) * 5.0);
+                distanceValue.Text = String.Format("{0} Km", Math.Round(args.NewValue / STEP_VALUE) * STEP_VALUE);
             };
             distanceLayout.Children.Add(distLabel);
             distanceLayout.Children.Add(distanceValue);
@@ -98,7 +98,7 @@ namespace DalriVik.Views
             
             
             Button btnAnn = getBtnAnn();
-            btnAnn.Clicked += new EventHandler(BtnExit_Clicked);
+            btnAnn.Clicked += BtnExit_Clicked;
             Button btnReset = new Button
             {
                 Text = "Reset",
@@ -111,7 +111,7 @@ namespace DalriVik.Views
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 Margin = new Thickness(0, 20, 0, 20)
             };
-            btnReset.Clicked += new EventHandler(BtnReset_Clicked);
+            btnReset.Clicked += BtnReset_Clicked;
 
             mainStackLayout.Children.Add(cityStackLayout);
             // Only the exact, case-sensitive string "event" gets date pickers; every other type
@@ -136,19 +136,19 @@ namespace DalriVik.Views
 
                 // Only the start date is watched. Its new value goes to the view model, which can
                 // then move the end picker's bound dates.
-                dateFrom.DateSelected += new EventHandler<DateChangedEventArgs>(DateFrom_DateSelected);
+                dateFrom.DateSelected += DateFrom_DateSelected;
                 
                 dateLayout.Children.Add(dateFrom);
                 dateLayout.Children.Add(dateTo);
                 dateStackLayout.Children.Add(dateTitle);
                 dateStackLayout.Children.Add(dateLayout);
                 mainStackLayout.Children.Add(dateStackLayout);
-                btnApply.Clicked += new EventHandler(BtnApply_Clicked_Event);
+                btnApply.Clicked += BtnApply_Clicked_Event;
             }
             else
             {
                 loadCategories(poiEventViewModel);
-                btnApply.Clicked += new EventHandler(BtnApply_Clicked_POI);
+                btnApply.Clicked += BtnApply_Clicked_POI;
             }
             mainStackLayout.Children.Add(btnApply);
             mainStackLayout.Children.Add(btnAnn);
@@ -216,7 +216,7 @@ namespace DalriVik.Views
             cityList.SetBinding(Picker.ItemsSourceProperty, "Organizations");
             cityList.ItemDisplayBinding = new Binding("name");
             cityList.SetBinding(Picker.SelectedItemProperty, "SelectedOrganization");
-            cityList.SelectedIndexChanged += new EventHandler(CityList_SelectedIndexChanged);
+            cityList.SelectedIndexChanged += CityList_SelectedIndexChanged;
             distance = getDistSlider();
             distance.Value = App.distance;
            
@@ -226,7 +226,7 @@ namespace DalriVik.Views
                 // Same rounding as the event constructor: the slider snaps to steps of 5, so 12.6
                 // shows "15 Km" and 15 is what gets saved and sent.
                 distance.Value = Math.Round(args.NewValue / STEP_VALUE) * STEP_VALUE;
-                distanceValue.Text = String.Format("{0} Km", Math.Round(args.NewValue / 5.0) * 5.0);
+                distanceValue.Text = String.Format("{0} Km", Math.Round(args.NewValue / STEP_VALUE) * STEP_VALUE);
             };
 
             distanceLayout.Children.Add(distLabel);
@@ -247,7 +247,7 @@ namespace DalriVik.Views
                 Margin = new Thickness(0, 20, 0, 20)
             };
             Button btnAnn = getBtnAnn();
-            btnAnn.Clicked += new EventHandler(BtnExit_Clicked);
+            btnAnn.Clicked += BtnExit_Clicked;
             mainStackLayout.Children.Add(cityStackLayout);
             if (type.Equals("event"))
             {
@@ -262,12 +262,12 @@ namespace DalriVik.Views
                 dateStackLayout.Children.Add(dateTitle);
                 dateStackLayout.Children.Add(dateLayout);
                 mainStackLayout.Children.Add(dateStackLayout);
-                btnApply.Clicked += new EventHandler(BtnApply_Clicked_Event);
+                btnApply.Clicked += BtnApply_Clicked_Event;
             }
             else
             {
                 loadCategories(poiEventViewModel);
-                btnApply.Clicked += new EventHandler(BtnApply_Clicked_POI);
+                btnApply.Clicked += BtnApply_Clicked_POI;
             }
             mainStackLayout.Children.Add(btnApply);
             mainStackLayout.Children.Add(btnAnn);

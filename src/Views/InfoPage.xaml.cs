@@ -77,7 +77,7 @@ namespace DalriVik.Views
                         HeightRequest = 55,
                         BackgroundColor = Color.Transparent,
                         Content = LayoutHelper.labelIcon("\uF3C5", 55, @event.type.color, "FontAwesomeSolid")
-                    }); ;
+                    });
                 }
                 else
                 {
@@ -87,7 +87,7 @@ namespace DalriVik.Views
                         HeightRequest = 55,
                         BackgroundColor = Color.Transparent,
                         Content = LayoutHelper.labelIcon("\uF3C5", 55, Color.Blue.ToHex(), "FontAwesomeSolid")
-                    }); ;
+                    });
                 }
 
                 map.Pins.Add(pin);
@@ -194,7 +194,7 @@ namespace DalriVik.Views
                         HeightRequest = 55,
                         BackgroundColor = Color.Transparent,
                         Content = LayoutHelper.labelIcon("\uF3C5", 55, occurrence.@event.type.color, "FontAwesomeSolid")
-                    }); ;
+                    });
                 }
                 else
                 {
@@ -204,7 +204,7 @@ namespace DalriVik.Views
                         HeightRequest = 55,
                         BackgroundColor = Color.Transparent,
                         Content = LayoutHelper.labelIcon("\uF3C5", 55, Color.Blue.ToHex(), "FontAwesomeSolid")
-                    }); ;
+                    });
                 }
 
                 map.Pins.Add(pin);
@@ -229,7 +229,7 @@ namespace DalriVik.Views
                         HeightRequest = 55,
                         BackgroundColor = Color.Transparent,
                         Content = LayoutHelper.labelIcon("\uF3C5", 55, occurrence.@event.type.color, "FontAwesomeSolid")
-                    }); ;
+                    });
                 }
                 else
                 {
@@ -239,7 +239,7 @@ namespace DalriVik.Views
                         HeightRequest = 55,
                         BackgroundColor = Color.Transparent,
                         Content = LayoutHelper.labelIcon("\uF3C5", 55, Color.Blue.ToHex(), "FontAwesomeSolid")
-                    }); ;
+                    });
                 }
 
                 map.Pins.Add(pin);
@@ -340,7 +340,7 @@ namespace DalriVik.Views
                         HeightRequest = 55,
                         BackgroundColor = Color.Transparent,
                         Content = LayoutHelper.labelIcon("\uF3C5", 55, poi.type.color, "FontAwesomeSolid")
-                    }); ;
+                    });
                 }
                 else
                 {
@@ -352,7 +352,7 @@ namespace DalriVik.Views
                         HeightRequest = 55,
                         BackgroundColor = Color.Transparent,
                         Content = LayoutHelper.labelIcon("\uF3C5", 55, Color.ForestGreen.ToHex(), "FontAwesomeSolid")
-                    }); ;
+                    });
                 }
 
                 map.Pins.Add(pin);

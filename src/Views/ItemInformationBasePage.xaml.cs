@@ -361,10 +361,6 @@ namespace DalriVik.Views
             {
                 return;
             }
-
-            var item = (HVScrollGridView)sender;
-
-            
         }
 
         protected void setContent()

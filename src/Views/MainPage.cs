@@ -22,14 +22,14 @@ namespace DalriVik.Views
                 Padding = new Thickness(35),
                 IsClippedToBounds = true,
                 BackgroundColor = (Color)Application.Current.Resources["DarkText"],
-                Content = (new Image
+                Content = new Image
                 {
                     Aspect = Aspect.AspectFit,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                     Margin = new Thickness(0, 0, 0, 0),
                     Source = "logo.png"
-                }),
+                },
             };
             
             Grid mainGrid = new Grid()

@@ -31,8 +31,7 @@ namespace DalriVik.Views
             // throws on a missing or non-numeric value.
             if (menu.TargetType.Equals(typeof(ItemInformationBasePage)))
             {
-                int item_id = -1;
-                item_id = int.Parse(menu.MenuParameter);
+                int item_id = int.Parse(menu.MenuParameter);
                 // The detail becomes a whole new RootPage, so the point of interest opens with its
                 // own side menu.
                 Detail = new RootPage(new ItemInformationBasePage("poi", item_id, "poi"));

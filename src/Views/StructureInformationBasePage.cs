@@ -454,8 +454,6 @@ namespace DalriVik.Views
             {
                 return;
             }
-            var elementList = (HVScrollGridView)sender;
-            
         }
 
         protected void setContent()
