@@ -87,11 +87,11 @@ namespace DalriVik.Utils
         private void TapGestureRecognizerType_Tapped(object sender, EventArgs e)
         {
             Frame typeFrame = (Frame)sender;
-            AttractionType attraction = (AttractionType)typeFrame.BindingContext;
-            App.selectedAttractionType = attraction;
+            AttractionType attractionType = (AttractionType)typeFrame.BindingContext;
+            App.selectedAttractionType = attractionType;
 
             // VALUT PRIMA SELEZIONE (ATTRACTION-TYPE)
-            if (attraction.id == -1)
+            if (attractionType.id == -1)
             {
                 App.attractionTypes.ForEach(a =>
                 {
@@ -100,7 +100,7 @@ namespace DalriVik.Utils
                 });
                 App.pois.ForEach(p => p.type.IsSelected = true);
             }
-            else if (attraction.id != -1 && App.attractionTypes[0].IsSelected)
+            else if (attractionType.id != -1 && App.attractionTypes[0].IsSelected)
             {
 
                 App.pois.ForEach(p => p.type.IsSelected = false);
@@ -110,18 +110,18 @@ namespace DalriVik.Utils
                     a.IsSelected = false;
                     a.SetColors(false);
                 });
-                App.pois.Where(p => p.type.id == attraction.id).ToList().ForEach(p => p.type.IsSelected = true);
-                AttractionType currentType = App.attractionTypes.FirstOrDefault(a => a.id == attraction.id);
+                App.pois.Where(p => p.type.id == attractionType.id).ToList().ForEach(p => p.type.IsSelected = true);
+                AttractionType currentType = App.attractionTypes.FirstOrDefault(a => a.id == attractionType.id);
                 if (currentType != null)
                 {
                     currentType.IsSelected = true;
                     currentType.SetColors(true);
                 }
             }
-            else if (attraction.id != -1 && !App.attractionTypes[0].IsSelected && !attraction.IsSelected)
+            else if (attractionType.id != -1 && !App.attractionTypes[0].IsSelected && !attractionType.IsSelected)
             {
-                App.pois.Where(p => p.type.id == attraction.id).ToList().ForEach(p => p.type.IsSelected = true);
-                AttractionType currentType = App.attractionTypes.FirstOrDefault(a => a.id == attraction.id);
+                App.pois.Where(p => p.type.id == attractionType.id).ToList().ForEach(p => p.type.IsSelected = true);
+                AttractionType currentType = App.attractionTypes.FirstOrDefault(a => a.id == attractionType.id);
                 if (currentType != null)
                 {
                     currentType.IsSelected = true;
@@ -130,9 +130,9 @@ namespace DalriVik.Utils
             }
             else
             {
-                attraction.setSelected(false);
-                App.pois.Where(p => p.type.id == attraction.id).ToList().ForEach(p => p.type.IsSelected = false);
-                AttractionType currentType = App.attractionTypes.FirstOrDefault(a => a.id == attraction.id);
+                attractionType.setSelected(false);
+                App.pois.Where(p => p.type.id == attractionType.id).ToList().ForEach(p => p.type.IsSelected = false);
+                AttractionType currentType = App.attractionTypes.FirstOrDefault(a => a.id == attractionType.id);
                 if (currentType != null)
                 {
                     currentType.IsSelected = false;

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace DalriVik.Tests
 {
-    // The jobs reached from the home screen, run as a visitor would.
+    // What a visitor reaches from the home screen, run as a visitor would.
     public class SiteTests : PhoneTest
     {
         public SiteTests(Backend backend) : base(backend)
