@@ -76,7 +76,7 @@ namespace DalriVik.Views
                 // the apply handlers save and send. Math.Round rounds halves to even: 12.6 gives
                 // 2.52, then 3, then 15 km, but 12.5 gives 2.5, then 2, then 10 km.
                 distance.Value = Math.Round(args.NewValue / STEP_VALUE) * STEP_VALUE;
-                distanceValue.Text = String.Format("{0} Km", Math.Round(args.NewValue / STEP_VALUE) * STEP_VALUE);
+                distanceValue.Text = String.Format("{0} Km", distance.Value);
             };
             distanceLayout.Children.Add(distLabel);
             distanceLayout.Children.Add(distanceValue);
@@ -226,7 +226,7 @@ namespace DalriVik.Views
                 // Same rounding as the event constructor: the slider snaps to steps of 5, so 12.6
                 // shows "15 Km" and 15 is what gets saved and sent.
                 distance.Value = Math.Round(args.NewValue / STEP_VALUE) * STEP_VALUE;
-                distanceValue.Text = String.Format("{0} Km", Math.Round(args.NewValue / STEP_VALUE) * STEP_VALUE);
+                distanceValue.Text = String.Format("{0} Km", distance.Value);
             };
 
             distanceLayout.Children.Add(distLabel);

@@ -181,7 +181,7 @@ namespace DalriVik.Host
 
         void dates(string[] range)
         {
-            var pickers = screen.Items().Select(i => i.Element).OfType<DatePicker>().ToList();
+            var pickers = onPage().OfType<DatePicker>().ToList();
             pickers[0].Date = DateTime.ParseExact(range[0], "yyyy-MM-dd", CultureInfo.InvariantCulture);
             pickers[1].Date = DateTime.ParseExact(range[1], "yyyy-MM-dd", CultureInfo.InvariantCulture);
         }
